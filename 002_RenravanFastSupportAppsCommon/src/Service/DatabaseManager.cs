@@ -1,0 +1,92 @@
+#region usings
+using System;
+using System.Threading.Tasks;
+using Renravan.FastSupport.Apps.Common.Dependencies;
+using Renravan.FastSupport.Apps.Common.Logging;
+using SQLite;
+#endregion
+
+namespace Renravan.FastSupport.Apps.Common.Service
+{
+	public class DatabaseManager : Renravan.FastSupport.Apps.Common.Contracts.IDatabaseManager
+	{
+		#region static
+
+		private static SQLiteAsyncConnection _Db;
+		private static readonly ILogger _Logger =
+			LogManager.GetLogger<DatabaseManager>();
+		private readonly IFileHelper _FileHelper;
+
+
+		#endregion
+
+		#region ctor
+
+
+		public DatabaseManager(IFileHelper fileHelper)
+		{
+			_FileHelper = fileHelper;
+		}
+
+
+		#endregion
+
+		#region Methods
+
+		public bool IsInitialized { get; private set; }
+
+		/// <summary>
+		/// Runs only once per instance, but the connection is static and shared by all instances.
+		/// </summary>
+		public async Task InitializeAsync()
+		{
+			if (this.IsInitialized)
+			{
+				return;
+			}
+			DatabaseManager._Logger.Debug("Starting to initialize database...");
+
+			var db_path = GetDbPath();
+			DatabaseManager._Db = new SQLiteAsyncConnection(db_path, true);
+
+			try
+			{
+				// The connection is created outside this try, so a failure there propagates
+				// instead of being logged.
+				IsInitialized = true;
+				DatabaseManager._Logger.Debug("Database initialized.");
+			}
+			catch (Exception e)
+			{
+
+				DatabaseManager._Logger.Error($"failed to initialize local database: {e}");
+			}
+
+		}
+
+		public SQLiteAsyncConnection GetCurrentDb()
+		{
+			return DatabaseManager._Db;
+		}
+
+		public async Task ClearDbAsync()
+		{
+			try
+			{
+			}
+			catch (Exception e)
+			{
+				DatabaseManager._Logger.Error(e.ToString());
+			}
+
+		}
+
+		private string GetDbPath()
+		{
+			// The file sits in the platform's local storage folder.
+			return _FileHelper.GetLocalFilePath("db.db3");
+		}
+		#endregion
+
+	}
+}
