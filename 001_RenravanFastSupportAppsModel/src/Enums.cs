@@ -5,7 +5,8 @@ namespace Renravan.FastSupport.Apps.Model
         TEXT,
         PDF,
         PNG,
-        Undefined
+        Undefined,
+        NONE
     }
     
     /// <summary>

@@ -4,6 +4,7 @@ using Renravan.FastSupport.Apps.Common.Dependencies;
 using Renravan.FastSupport.Apps.Common.Logging;
 using Renravan.FastSupport.Apps.Common.Service;
 using Renravan.FastSupport.Apps.Common.ViewModels;
+using Renravan.FastSupport.Apps.Common.Views;
 using Renravan.FastSupport.Apps.Model;
 using Prism;
 using Prism.DryIoc;
@@ -42,6 +43,39 @@ namespace Renravan.FastSupport.Apps.Common
 
         public App(IPlatformInitializer platformInitializer = null) : base(platformInitializer)
         {
+        }
+
+        /// <summary>
+        /// Registers the shared services and the pages for navigation; the platform initializer
+        /// has registered the platform's classes before this runs.
+        /// </summary>
+        protected override void RegisterTypes(IContainerRegistry containerRegistry)
+        {
+            containerRegistry.RegisterSingleton<IFileSystemService, FileSystemServiceJson>();
+            containerRegistry.RegisterSingleton<IApplicationStateService, ApplicationStateServiceJson>();
+            containerRegistry.RegisterSingleton<IDatabaseManager, DatabaseManager>();
+            containerRegistry.RegisterSingleton<INetworkManager, NetworkManager>();
+            containerRegistry.RegisterSingleton<IAuthorizationService, AuthorizationService>();
+            containerRegistry.RegisterSingleton<EventDataProvider>();
+            containerRegistry.Register<IGenericRepository<Event>, GenericRepository<Event>>();
+            containerRegistry.Register<IGenericRestService<Event>, GenericRestService<Event>>();
+            containerRegistry.Register<IGenericRestService<Subsciptions>, GenericRestService<Subsciptions>>();
+            containerRegistry.Register<IGenericRestService<Registration>, GenericRestService<Registration>>();
+            containerRegistry.Register<IFeedbackRestService, FeedbackRestService>();
+            containerRegistry.Register<IDocumentRestService, DocumentRestService>();
+            containerRegistry.Register<IAttachementManager, AttachementManager>();
+            containerRegistry.Register<IErrorHandler, ErrorHandler>();
+            containerRegistry.Register<IMessageNotificator, MessageNotificator>();
+
+            containerRegistry.RegisterForNavigation<EmptyPage>();
+            containerRegistry.RegisterForNavigation<StartupPage>();
+            containerRegistry.RegisterForNavigation<MainPage>();
+            containerRegistry.RegisterForNavigation<EventsPage>();
+            containerRegistry.RegisterForNavigation<MachinesPage>();
+            containerRegistry.RegisterForNavigation<SettingsPage>();
+            containerRegistry.RegisterForNavigation<SolutionsPage>();
+            containerRegistry.RegisterForNavigation<SolutionPage>();
+            containerRegistry.RegisterForNavigation<DocumentFullscreenPage>();
         }
 
         /// <summary>
@@ -84,7 +118,7 @@ namespace Renravan.FastSupport.Apps.Common
             // Demo, an unset environment or no login all start clean: local data is wiped and the
             // user begins at the startup page.
             if ((_ApplicationstateService.Current.Environment == ApplicationEnvironment.Demo) ||
-                (_ApplicationstateService.Current.Environment == ApplicationEnvironment.NotSpecified) ||
+                (_ApplicationstateService.Current.Environment == ApplicationEnvironment.NotSet) ||
                 !_ApplicationstateService.Current.IsLoggedIn)
             {
                 await Container.Resolve<IDatabaseManager>().ClearDbAsync();

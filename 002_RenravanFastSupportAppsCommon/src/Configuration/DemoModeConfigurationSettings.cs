@@ -1,11 +1,11 @@
 using System;
-using Renravan.FastSupport.Apps.Model.Registration;
+using static Renravan.FastSupport.Apps.Model.Registration;
 
 namespace Renravan.FastSupport.Apps.Common.Configuration
 {
 	/// <summary>
 	/// Demo settings: the sign-in values are empty strings, and the registration environment is
-	/// pilot, the same as Integration.
+	/// Dev, the same as Integration.
 	/// </summary>
 	public class DemoModeConfigurationSettings : IConfigurationSettings
     {
@@ -35,6 +35,6 @@ namespace Renravan.FastSupport.Apps.Common.Configuration
         /// </summary>
         public string CustomerDocumentsDirectoryName { get; set; } = "CustomerDocuments";
         public string GcmSenderId { get; set; } = $"";
-        public RegistrationEnvironment Environment => RegistrationEnvironment.pilot;
+        public RegistrationEnvironment Environment => RegistrationEnvironment.Dev;
 	}
 }

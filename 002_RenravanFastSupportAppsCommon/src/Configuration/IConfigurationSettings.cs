@@ -1,5 +1,5 @@
 using System;
-using Renravan.FastSupport.Apps.Model.Registration;
+using static Renravan.FastSupport.Apps.Model.Registration;
 
 namespace Renravan.FastSupport.Apps.Common.Configuration
 {

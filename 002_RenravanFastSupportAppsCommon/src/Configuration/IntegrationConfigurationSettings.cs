@@ -1,5 +1,5 @@
 using System;
-using Renravan.FastSupport.Apps.Model.Registration;
+using static Renravan.FastSupport.Apps.Model.Registration;
 
 namespace Renravan.FastSupport.Apps.Common.Configuration
 {
@@ -30,9 +30,9 @@ namespace Renravan.FastSupport.Apps.Common.Configuration
         public string GcmSenderId { get; set; } = $"YOUR_GCM_SENDER_ID";
 
         /// <summary>
-        /// Reports pilot, the same as Demo.
+        /// Reports Dev, the same as Demo.
         /// </summary>
-        public RegistrationEnvironment Environment => RegistrationEnvironment.pilot;
+        public RegistrationEnvironment Environment => RegistrationEnvironment.Dev;
 
 		//*********** Universal Pass Password Reset
 		public string AuthorityResetPw => AuthorityBase + PolicyResetPw;

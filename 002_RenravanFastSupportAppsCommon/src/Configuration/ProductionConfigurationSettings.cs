@@ -1,4 +1,4 @@
-using Renravan.FastSupport.Apps.Model.Registration;
+using static Renravan.FastSupport.Apps.Model.Registration;
 using System;
 
 namespace Renravan.FastSupport.Apps.Common.Configuration
@@ -28,7 +28,7 @@ namespace Renravan.FastSupport.Apps.Common.Configuration
         /// <summary>
         /// Only the production settings report the production registration environment.
         /// </summary>
-        public RegistrationEnvironment Environment => RegistrationEnvironment.production;
+        public RegistrationEnvironment Environment => RegistrationEnvironment.Prod;
 
 		//*********** Universal Pass Password Reset
 		public string AuthorityResetPw => AuthorityBase + PolicyResetPw;

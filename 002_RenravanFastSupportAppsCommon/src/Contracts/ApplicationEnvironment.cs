@@ -9,5 +9,6 @@ namespace Renravan.FastSupport.Apps.Common.Contracts
         Demo = 1,
         Integration = 2,
         Production = 3,
+        Whitelabel = 4,
     }
 }

@@ -4,6 +4,16 @@ using System.Threading.Tasks;
 namespace Renravan.FastSupport.Apps.Common.Contracts
 {
 	/// <summary>
+	/// The codes Login returns, as IAuthenticationService documents them.
+	/// </summary>
+	public enum LoginResult
+	{
+		Error = -2,
+		AuthCanceled = 0,
+		Success = 1,
+	}
+
+	/// <summary>
 	/// Login returns int codes from -2 to 2; callers must tell 2, a cancelled password reset, apart
 	/// from 0, a cancelled login.
 	/// </summary>

@@ -106,6 +106,33 @@ namespace Renravan.FastSupport.Apps.Common.Properties {
         }
         
         /// <summary>
+        ///   Looks up a localized string similar to closed.
+        /// </summary>
+        public static string EventClosedURI {
+            get {
+                return ResourceManager.GetString("EventClosedURI", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to events.
+        /// </summary>
+        public static string EventServiceURI {
+            get {
+                return ResourceManager.GetString("EventServiceURI", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Feedback.
+        /// </summary>
+        public static string LcsSolutionFeedbackURI {
+            get {
+                return ResourceManager.GetString("LcsSolutionFeedbackURI", resourceCulture);
+            }
+        }
+        
+        /// <summary>
         ///   Looks up a localized string similar to Estimated solution duration.
         /// </summary>
         public static string EventOverView_NecessaryTimeToFixDescription {

@@ -76,7 +76,7 @@ namespace Renravan.FastSupport.Apps.Common.Service
 
                 var mimeType = await response.Content.ReadAsStringAsync();
 
-                return new MimeType(mimeType);
+                return string.IsNullOrEmpty(mimeType) ? MimeType.NONE : new Attachment { MimeType = mimeType }.TypeInternal;
             }
         }
 

@@ -2,10 +2,10 @@
 using System;
 using Renravan.FastSupport.Apps.Common.Contracts;
 using Renravan.FastSupport.Apps.Common.Dependencies;
-using Renravan.FastSupport.Apps.Common.Service.RestService;
 using Renravan.FastSupport.Apps.Model;
 using System.Collections.Generic;
 using System.Net.Http;
+using System.Text;
 using System.Threading.Tasks;
 using Newtonsoft.Json;
 using Renravan.FastSupport.Apps.Common.Extensions;
@@ -58,43 +58,40 @@ namespace Renravan.FastSupport.Apps.Common.Service
 		/// <param name="throwOnError"></param>
 		public async Task<bool> PutFeedbackAsync(EventSolution item, bool throwOnError = true)
 		{
-			if (!await this.IsConnectedOrAuthenticated())
+			if (!_NetworkManager.IsConnected())
 			{
 				return false;
 			}
-			string uri = _ApplicationStateService.GetApplicationEnviromentEndpoint() + Properties.resources.LcsSolutionFeedbackURI + "/" + item.Id;
-			using (var client = new HttpClient(_MessageHandler))
+			string uri = Properties.resources.LcsSolutionFeedbackURI + "/" + item.Id;
+			using (var client = await AuthenticationService.GetTokenizedHttpClient())
 			{
 				var requestMessage = new HttpRequestMessage(HttpMethod.Put, uri);
-				// The GET parameters are added as request headers, not query-string values.
-				if (HttpGetParameters != null) requestMessage.Headers.Add(HttpGetParameters);
-				var content = Json.Configure(item);
+				var content = new StringContent(JsonConvert.SerializeObject(item), Encoding.UTF8, "application/json");
 				requestMessage.Content = content;
-				await this._AuthenticationService.AddAuthenticationHeader(client);
+				var response = await client.SendAsync(requestMessage);
 				// With throwOnError false, a failure status is returned as false instead of
 				// thrown.
-				var response = await client.SendAsyncAndTest(requestMessage, throwOnError);
+				EnsureSuccessStatusCode(response, throwOnError);
 				return response.IsSuccessStatusCode;
 			}
 		}
 
 		public async Task<bool> PostClosedAsync(EventSolution item, bool throwOnError = true)
 		{
-			if (!await this.IsConnectedOrAuthenticated())
+			if (!_NetworkManager.IsConnected())
 			{
 				return false;
 			}
 
 			// Closes one event: the path is event service, event id, then the closed segment.
-			string uri = _ApplicationStateService.GetApplicationEnviromentEndpoint() + Properties.resources.EventServiceURI + "/" + item.EventId + "/" + Properties.resources.EventClosedURI;
-			using (var client = new HttpClient(_MessageHandler))
+			string uri = Properties.resources.EventServiceURI + "/" + item.EventId + "/" + Properties.resources.EventClosedURI;
+			using (var client = await AuthenticationService.GetTokenizedHttpClient())
 			{
 				var requestMessage = new HttpRequestMessage(HttpMethod.Post, uri);
-				if (HttpGetParameters != null) requestMessage.Headers.Add(HttpGetParameters);
-				var content = Json.Configure(item);
+				var content = new StringContent(JsonConvert.SerializeObject(item), Encoding.UTF8, "application/json");
 				requestMessage.Content = content;
-				await this._AuthenticationService.AddAuthenticationHeader(client);
-				var response = await client.SendAsyncAndTest(requestMessage, throwOnError);
+				var response = await client.SendAsync(requestMessage);
+				EnsureSuccessStatusCode(response, throwOnError);
 				return response.IsSuccessStatusCode;
 			}
 		}
@@ -104,19 +101,18 @@ namespace Renravan.FastSupport.Apps.Common.Service
 		/// </summary>
 		public async Task<bool> PostClosedBulkAsync(List<EventSolution> item, bool throwOnError = true)
 		{
-			if (!await this.IsConnectedOrAuthenticated())
+			if (!_NetworkManager.IsConnected())
 			{
 				return false;
 			}
-			var uri = _ApplicationStateService.GetApplicationEnviromentEndpoint() + Properties.resources.EventServiceURI + "/" + Properties.resources.EventClosedURI;
-			using (var client = new HttpClient(_MessageHandler))
+			var uri = Properties.resources.EventServiceURI + "/" + Properties.resources.EventClosedURI;
+			using (var client = await AuthenticationService.GetTokenizedHttpClient())
 			{
 				var requestMessage = new HttpRequestMessage(HttpMethod.Post, uri);
-				if (HttpGetParameters != null) requestMessage.Headers.Add(HttpGetParameters);
-				var content = Json.Configure(item);
+				var content = new StringContent(JsonConvert.SerializeObject(item), Encoding.UTF8, "application/json");
 				requestMessage.Content = content;
-				await this._AuthenticationService.AddAuthenticationHeader(client);
-				var response = await client.SendAsyncAndTest(requestMessage, throwOnError);
+				var response = await client.SendAsync(requestMessage);
+				EnsureSuccessStatusCode(response, throwOnError);
 				return response.IsSuccessStatusCode;
 			}
 		}

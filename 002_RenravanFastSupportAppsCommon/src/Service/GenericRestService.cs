@@ -90,7 +90,7 @@ namespace Renravan.FastSupport.Apps.Common.Service
             }
         }
 
-        private bool EnsureSuccessStatusCode(HttpResponseMessage response, bool throwOnError)
+        protected bool EnsureSuccessStatusCode(HttpResponseMessage response, bool throwOnError)
         {
             try
             {

@@ -5,15 +5,12 @@ using System.Threading.Tasks;
 using System.Windows.Input;
 using Renravan.FastSupport.Apps.Common.Contracts;
 using Renravan.FastSupport.Apps.Common.Helpers;
-using Renravan.FastSupport.Apps.Common.Navigation;
 using Renravan.FastSupport.Apps.Common.Service;
 using Renravan.FastSupport.Apps.Common.Dependencies;
-using Renravan.FastSupport.Apps.Common.Data;
 using Renravan.FastSupport.Apps.Common.Logging;
 using Renravan.FastSupport.Apps.Model;
 using System.Collections.ObjectModel;
 using Renravan.FastSupport.Apps.Model.Backend;
-using Renravan.FastSupport.Apps.Common.Models;
 using Prism.Navigation;
 using Xamarin.Forms;
 
@@ -361,7 +358,7 @@ namespace Renravan.FastSupport.Apps.Common.ViewModels
                 }
 
                 //All Groups from all Events
-                var allEvents = Events.OrderByDescending(item => item.EventItem.MachineId).GroupBy(item => item.EventItem.MachineId?.ToString(), (itemGroup) => new Grouping<string, EventViewModel>(itemGroup.Key, itemGroup));
+                var allEvents = Events.OrderByDescending(item => item.EventItem.MachineId).GroupBy(item => item.EventItem.MachineId?.ToString(), (key, itemGroup) => new Grouping<string, EventViewModel>(key, itemGroup));
                 AllEventData = new ObservableCollection<Grouping<string, EventViewModel>>(allEvents);
 
                 //New List where similar LCSId will be shown

@@ -6,7 +6,6 @@ using System.Windows.Input;
 using Renravan.FastSupport.Apps.Common.Configuration;
 using Renravan.FastSupport.Apps.Common.Contracts;
 using Renravan.FastSupport.Apps.Common.Helpers;
-using Renravan.FastSupport.Apps.Common.Helpers.Errorhandling;
 using Renravan.FastSupport.Apps.Model;
 using Renravan.FastSupport.Apps.Model.Backend;
 using Prism;

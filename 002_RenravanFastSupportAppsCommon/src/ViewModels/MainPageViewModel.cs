@@ -1,5 +1,4 @@
 using Renravan.FastSupport.Apps.Common.Contracts;
-using Renravan.FastSupport.Apps.Common.Helpers.Errorhandling;
 using Renravan.FastSupport.Apps.Common.Helpers;
 using Prism;
 using Prism.Navigation;

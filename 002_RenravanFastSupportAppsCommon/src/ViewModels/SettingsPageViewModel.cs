@@ -3,11 +3,8 @@ using System.Windows.Input;
 using Renravan.FastSupport.Apps.Common.Configuration;
 using Renravan.FastSupport.Apps.Common.Contracts;
 using Renravan.FastSupport.Apps.Common.Helpers;
-using Renravan.FastSupport.Apps.Common.Helpers.Errorhandling;
 using Renravan.FastSupport.Apps.Common.Properties;
-using Prism.Commands;
 using Prism.Navigation;
-using Prism.Services;
 using Xamarin.Forms;
 using INavigationService = Prism.Navigation.INavigationService;
 using Renravan.FastSupport.Apps.Common.Dependencies;
@@ -187,7 +184,7 @@ namespace Renravan.FastSupport.Apps.Common.ViewModels
             var path = _FileHelper.GetLocalFilePath("Write.txt");
             NavigationParameters navParams = new NavigationParameters();
             navParams.Add("filepath", path);
-            _NavigationService.NavigateAsync(nameof(Properties.Strings.DocumentFullscreenPage), navParams);
+            _NavigationService.NavigateAsync(nameof(Views.DocumentFullscreenPage), navParams);
         }
 
         private readonly string PrivacyPolicyFileName;
@@ -204,7 +201,7 @@ namespace Renravan.FastSupport.Apps.Common.ViewModels
             {
                 NavigationParameters navParams = new NavigationParameters();
                 navParams.Add("filepath", path);
-                _NavigationService.NavigateAsync(nameof(Properties.Strings.DocumentFullscreenPage), navParams);
+                _NavigationService.NavigateAsync(nameof(Views.DocumentFullscreenPage), navParams);
             }
         }
         private void ShowTermsOfUseExecute()
@@ -214,7 +211,7 @@ namespace Renravan.FastSupport.Apps.Common.ViewModels
             // "filepath" parameter.
             var path = Properties.resources.LinkToTerms;
             navParams.Add("filepath", path);
-            _NavigationService.NavigateAsync(nameof(Properties.Strings.DocumentFullscreenPage), navParams);
+            _NavigationService.NavigateAsync(nameof(Views.DocumentFullscreenPage), navParams);
         }
         public ICommand LogoutCommand => new Command(OnLogout);
 

@@ -7,7 +7,6 @@ using Renravan.FastSupport.Apps.Common.Service;
 using Renravan.FastSupport.Apps.Model;
 using Microsoft.CSharp.RuntimeBinder;
 using Prism;
-using Prism.Commands;
 using Prism.Ioc;
 using Prism.Mvvm;
 using Prism.Navigation;
@@ -256,7 +255,7 @@ namespace Renravan.FastSupport.Apps.Common.ViewModels
                 // navigation to MainPage happen even when the PUT fails.
                 if (await _FeedbackRestService.PutFeedbackAsync(oFeedback, true))
                 {
-                    StoreNavigationData.LastSolution.Helpful = Helpful.Positive;
+                    StoreNavigationData.LastSolution.Helpful = Helpful.helpful;
                     StoreNavigationData.LastEvent.EventItem.Closed = true;
                     List<EventSolution> closedEvents = new List<EventSolution>();
                     // A helpful answer closes every event in the group, not only the current one,
@@ -310,7 +309,7 @@ namespace Renravan.FastSupport.Apps.Common.ViewModels
 
                 if (await _FeedbackRestService.PutFeedbackAsync(oFeedback, true))
                 {
-                    StoreNavigationData.LastSolution.Helpful = Helpful.Negative;
+                    StoreNavigationData.LastSolution.Helpful = Helpful.nothelpful;
                     StoreNavigationData.LastSolution = null;
                 }
 

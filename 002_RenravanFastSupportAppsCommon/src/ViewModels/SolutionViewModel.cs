@@ -24,7 +24,7 @@ namespace Renravan.FastSupport.Apps.Common.ViewModels
         }
 
         /// <summary>
-        /// Fills in a missing Feedback on first read: NotSet if there are no EventSolutions,
+        /// Fills in a missing Feedback on first read: unkown if there are no EventSolutions,
         /// otherwise taken from the first entry's Feedback flag. The getter changes the model.
         /// </summary>
         public Helpful Helpful
@@ -37,7 +37,7 @@ namespace Renravan.FastSupport.Apps.Common.ViewModels
                     {
                         Solution.Feedback = new Feedback
                         {
-                            Helpful = Helpful.NotSet
+                            Helpful = Helpful.unkown
                         };
                     }
                     else
@@ -46,14 +46,14 @@ namespace Renravan.FastSupport.Apps.Common.ViewModels
                         {
                             Solution.Feedback = new Feedback
                             {
-                                Helpful = Helpful.Positive
+                                Helpful = Helpful.helpful
                             };
                         }
                         else
                         {
                             Solution.Feedback = new Feedback
                             {
-                                Helpful = Helpful.Negative
+                                Helpful = Helpful.nothelpful
                             };
                         }
                     }

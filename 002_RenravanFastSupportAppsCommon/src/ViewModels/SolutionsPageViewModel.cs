@@ -14,7 +14,6 @@ using Renravan.FastSupport.Apps.Common.Helpers;
 using Renravan.FastSupport.Apps.Common.Properties;
 using Renravan.FastSupport.Apps.Common.Service;
 using Renravan.FastSupport.Apps.Model;
-using Renravan.FastSupport.Apps.Model.Navigation;
 using Prism.Navigation;
 using Xamarin.Forms;
 #endregion
@@ -131,13 +130,13 @@ namespace Renravan.FastSupport.Apps.Common.ViewModels
 		{
 			get
 			{
-				// Only tablet and desktop get a row; any other idiom, such as phone, throws when
-				// this is read.
-				if (Device.Idiom == TargetIdiom.Tablet)
+				// The page's rows put the list in row 1 on a phone and in row 2 on a tablet; any
+				// other idiom throws when this is read.
+				if (Device.Idiom == TargetIdiom.Phone)
 				{
 					return 1;
 				}
-				if (Device.Idiom == TargetIdiom.Desktop)
+				if (Device.Idiom == TargetIdiom.Tablet)
 				{
 					return 2;
 				}
@@ -270,7 +269,7 @@ namespace Renravan.FastSupport.Apps.Common.ViewModels
 
 			// Lazy query; it is read once, when the description text is built.
 			var failedSolutions = Solutions
-					.Where(solution => solution.Helpful == Helpful.FailedSolution);
+					.Where(solution => solution.Helpful == Helpful.nothelpful);
 
 			var eventSolutionDescription = "\n" + resources.ContactSBText;
 

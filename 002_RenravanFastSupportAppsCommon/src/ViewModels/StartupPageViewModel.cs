@@ -7,7 +7,6 @@ using Renravan.FastSupport.Apps.Common.Logging;
 using Renravan.FastSupport.Apps.Common.Dependencies;
 using System.Threading;
 using Prism.Mvvm;
-using Prism.Commands;
 using Xamarin.Forms;
 using System.Timers;
 
@@ -279,9 +278,9 @@ namespace Renravan.FastSupport.Apps.Common.ViewModels
                 _AuthenticationService.Initialize();
                 var loginResult = await _AuthenticationService.Login();
 
-                // A result of 0 continues to the profile check, 2 shows the failure message, and
-                // any other value returns with no message.
-                if (loginResult == 0)
+                // A result of 1 (success) continues to the profile check, 2 shows the failure
+                // message, and any other value returns with no message.
+                if (loginResult == (int)LoginResult.Success)
                 {
                     _AuhtorizationService.Initialize();
                     var cancelToken = new CancellationTokenSource();

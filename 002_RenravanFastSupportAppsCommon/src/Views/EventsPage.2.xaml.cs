@@ -1,19 +1,12 @@
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 using Renravan.FastSupport.Apps.Common.ViewModels;
-using Renravan.FastSupport.Helper;
 using Renravan.FastSupport.Apps.Common.Controls;
 
 namespace Renravan.FastSupport.Apps.Common.Views
 {
-    [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class EventsPage : ContentPage
     {
-        public EventsPage()
-        {
-            InitializeComponent();
-        }
-
         /// <summary>
         /// Builds the group header cell. The label's text comes only from the two triggers below,
         /// so it stays unset when ShowTapioName is neither "true" nor "false".

@@ -1,6 +1,5 @@
 using Renravan.FastSupport.Apps.Common.ViewModels;
 using Renravan.FastSupport.Apps.Common.Properties;
-using Prism.Events;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 using Renravan.FastSupport.Apps.Common.Controls;
@@ -14,12 +13,11 @@ namespace Renravan.FastSupport.Apps.Common.Views
         /// Builds the whole row template in code; the factory runs once per realized cell, so every
         /// view below is created fresh for each row and never shared between rows.
         /// </summary>
-        public EventsPage() {
-            InitializeComponent();
+        private DataTemplate CreateItemTemplate() {
             // Each row is two layered grids: the outer one holds the status strip and bottom
             // separator, the inner one holds the content, and all three children share the outer
             // grid's single cell.
-            this.EventTabel.ItemTemplate = new DataTemplate(() => {
+            return new DataTemplate(() => {
                 var ell = new Grid {
                     RowSpacing = 0
                 };
@@ -140,7 +138,7 @@ namespace Renravan.FastSupport.Apps.Common.Views
                 // The same count value drives visibility through the ConvertoVisible converter, so
                 // the whole block hides or shows with it.
                 countPhone.SetBinding(VisualElement.IsVisibleProperty, new Binding("CountSameEvent",
-                    converter: (IValueConverter) Application.Current.Resources["ConvertoVisible"]));
+                    converter: (IValueConverter) FindStaticResource("ConvertoVisible")));
 
                 var countLabelTablet = new Label {
                     HorizontalTextAlignment = TextAlignment.End,
@@ -165,7 +163,7 @@ namespace Renravan.FastSupport.Apps.Common.Views
                     }
                 };
                 countTablet.SetBinding(VisualElement.IsVisibleProperty, new Binding("CountSameEvent",
-                    converter: (IValueConverter) Application.Current.Resources["ConvertoVisible"]));
+                    converter: (IValueConverter) FindStaticResource("ConvertoVisible")));
 
                 // The count block sits alone in column 4 of the title row.
                 grid.Children.Add((StackLayout) new OnIdiom<StackLayout> {

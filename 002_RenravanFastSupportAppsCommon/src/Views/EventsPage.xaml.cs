@@ -109,6 +109,24 @@ namespace Renravan.FastSupport.Apps.Common.Views
             /// </summary>
             internal object[] parentValues;
             internal EventsPage root;
+
+            internal object LoadDataTemplate() => root.CreateGroupHeaderTemplate().CreateContent();
+        }
+
+        private sealed class FooterTemplateLoader
+        {
+            internal object[] parentValues;
+            internal EventsPage root;
+
+            internal object LoadDataTemplate() => root.CreateEmptyBoxTemplate().CreateContent();
+        }
+
+        private sealed class ItemTemplateLoader
+        {
+            internal object[] parentValues;
+            internal EventsPage root;
+
+            internal object LoadDataTemplate() => root.CreateItemTemplate().CreateContent();
         }
     }
 }

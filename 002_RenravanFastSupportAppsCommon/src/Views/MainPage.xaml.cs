@@ -7,7 +7,7 @@ using Xamarin.Forms.Xaml;
 namespace Renravan.FastSupport.Apps.Common.Views
 {
     [XamlCompilation(XamlCompilationOptions.Compile)]
-    public partial class MainPage : TabbedPage
+    public partial class MainPage : Xamarin.Forms.TabbedPage
     {
 
         /// <summary>

@@ -8,11 +8,6 @@ namespace Renravan.FastSupport.Apps.Common.Views
 {
     public partial class SolutionPage : ContentPage
     {
-        public SolutionPage()
-        {
-            InitializeComponent();
-        }
-
         /// <summary>
         /// Autowiring makes Prism set the BindingContext to the view model, and every path-based
         /// binding below resolves against it.
@@ -20,7 +15,7 @@ namespace Renravan.FastSupport.Apps.Common.Views
         private void InitializeComponent()
         {
             SetValue(ViewModelLocator.AutowireViewModelProperty, true);
-            SetBinding(TitleProperty, "Title");
+            this.SetBinding(TitleProperty, "Title");
 
             var titleLabel = new Label
             {

@@ -7,7 +7,6 @@ using Xamarin.Forms.Xaml;
 
 namespace Renravan.FastSupport.Apps.Common.Views
 {
-    [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class SolutionsPage : ContentPage
     {
         private object LoadSolutionDataTemplate()
@@ -71,7 +70,7 @@ namespace Renravan.FastSupport.Apps.Common.Views
             Grid.SetRow(details, 1);
             // Greys out the whole details block for entries rated unhelpful, matching the opacity
             // on the index label and success rate.
-            details.Triggers.Add(HelpfulTrigger(typeof(Grid), Helpful.No, CreateOpacitySetter()));
+            details.Triggers.Add(HelpfulTrigger(typeof(Grid), Helpful.nothelpful, CreateOpacitySetter()));
 
             var hints = new StackLayout { Orientation = StackOrientation.Vertical };
             hints.Children.Add(CreateInfoRow("LightBulb", new Label { Text = Localize("Instruction") }, "Solution_SuggestionDescription", new Thickness(0, 10, 0, 0)));
@@ -140,7 +139,7 @@ namespace Renravan.FastSupport.Apps.Common.Views
                 }
             };
             Grid.SetColumn(details, 1);
-            details.Triggers.Add(HelpfulTrigger(typeof(Grid), Helpful.No, CreateOpacitySetter()));
+            details.Triggers.Add(HelpfulTrigger(typeof(Grid), Helpful.nothelpful, CreateOpacitySetter()));
 
             var title = CreateTitleLabel(BindingMode.OneWay);
             title.Margin = new Thickness(0);
@@ -176,14 +175,14 @@ namespace Renravan.FastSupport.Apps.Common.Views
         private BoxView CreateHighlightBox()
         {
             var box = new BoxView { Color = Color.Transparent };
-            box.Triggers.Add(HelpfulTrigger(typeof(BoxView), Helpful.No,
+            box.Triggers.Add(HelpfulTrigger(typeof(BoxView), Helpful.nothelpful,
                 new Setter { Property = BoxView.ColorProperty, Value = LookupResource("FentavanLightGreyColor") }));
             return box;
         }
 
         /// <summary>
         /// A 7-unit strip pinned to the left edge; transparent unless the entry is rated, then dark
-        /// grey for No and green for Yes.
+        /// grey for not helpful and green for helpful.
         /// </summary>
         private BoxView CreateHelpfulStripe()
         {
@@ -193,9 +192,9 @@ namespace Renravan.FastSupport.Apps.Common.Views
                 HorizontalOptions = LayoutOptions.Start,
                 WidthRequest = 7
             };
-            stripe.Triggers.Add(HelpfulTrigger(typeof(BoxView), Helpful.No,
+            stripe.Triggers.Add(HelpfulTrigger(typeof(BoxView), Helpful.nothelpful,
                 new Setter { Property = BoxView.ColorProperty, Value = LookupResource("FentavanDarkGreyColor") }));
-            stripe.Triggers.Add(HelpfulTrigger(typeof(BoxView), Helpful.Yes,
+            stripe.Triggers.Add(HelpfulTrigger(typeof(BoxView), Helpful.helpful,
                 new Setter { Property = BoxView.ColorProperty, Value = LookupResource("FentavanGreenColor") }));
             return stripe;
         }
@@ -227,7 +226,7 @@ namespace Renravan.FastSupport.Apps.Common.Views
             // Formats the bound index with a leading "#", for example 3 shows as "#3".
             label.SetBinding(Label.TextProperty, new Binding("Index", stringFormat: "#{0}"));
             // Unhelpful entries switch to black text and 0.4 opacity together.
-            label.Triggers.Add(HelpfulTrigger(typeof(Label), Helpful.No,
+            label.Triggers.Add(HelpfulTrigger(typeof(Label), Helpful.nothelpful,
                 new Setter { Property = Label.TextColorProperty, Value = Color.Black },
                 CreateOpacitySetter()));
             return label;
@@ -244,7 +243,7 @@ namespace Renravan.FastSupport.Apps.Common.Views
             // The title is localized text passed through the converter from resources, not a plain
             // string.
             label.SetBinding(Label.TextProperty, new Binding("Solution.SolutionTitle", mode, converter));
-            label.Triggers.Add(HelpfulTrigger(typeof(Label), Helpful.No,
+            label.Triggers.Add(HelpfulTrigger(typeof(Label), Helpful.nothelpful,
                 new Setter { Property = Label.TextColorProperty, Value = Color.Black }));
             return label;
         }
@@ -305,7 +304,7 @@ namespace Renravan.FastSupport.Apps.Common.Views
                 Margin = new Thickness(0, 0, 20, 0)
             };
             Grid.SetColumn(stack, column);
-            stack.Triggers.Add(HelpfulTrigger(typeof(StackLayout), Helpful.No, CreateOpacitySetter()));
+            stack.Triggers.Add(HelpfulTrigger(typeof(StackLayout), Helpful.nothelpful, CreateOpacitySetter()));
 
             var rate = new Label
             {

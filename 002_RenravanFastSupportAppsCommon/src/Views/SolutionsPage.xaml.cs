@@ -18,6 +18,7 @@ namespace Renravan.FastSupport.Apps.Common.Views
             // Builds the controls declared in the page's XAML; it must run before any of them are
             // accessed, or they are still null.
             this.InitializeComponent();
+            SolutionsList.ItemTemplate = new DataTemplate(LoadSolutionDataTemplate);
         }
     }
 }

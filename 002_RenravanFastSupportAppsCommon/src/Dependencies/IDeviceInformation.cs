@@ -1,0 +1,7 @@
+namespace Renravan.FastSupport.Apps.Common.Dependencies
+{
+    public interface IDeviceInformation
+    {
+        bool IsChromeCustomTabsSupported();
+    }
+}
