@@ -11,10 +11,9 @@ using Renravan.FastSupport.Apps.Common.Configuration;
 using Renravan.FastSupport.Apps.Common.Contracts;
 using Renravan.FastSupport.Apps.Common.Helpers;
 using Renravan.FastSupport.Apps.Common.Logging;
-using Renravan.FastSupport.Apps.Model.SystemObjects;
-using Renravan.FastSupport.Apps.Model.ValueTypes;
 using Microsoft.Identity.Client;
 using ModernHttpClient;
+using Newtonsoft.Json;
 using Xamarin.Forms;
 using Xamarin.Forms.Platform.Android;
 
@@ -269,9 +268,9 @@ namespace Renravan.FastSupport.Apps.Droid.Dependencies
 
         private Dictionary<string, string> DecodeToken(string token)
         {
-            // Decoding is called with verification off. The claims are only read for display
-            // values here.
-            var jwt = JWT.JsonWebToken.DecodeToObject(token, "x", false) as IEnumerable<KeyValuePair<string, object>>;
+            // The payload is decoded without verifying the signature. The claims are only read for
+            // display values here.
+            var jwt = JsonConvert.DeserializeObject<Dictionary<string, object>>(Base64UrlDecode(token.Split('.')[1]));
             return jwt?.ToDictionary(x => x.Key, x => x.Value.ToString());
         } 
 

@@ -51,6 +51,11 @@ namespace Renravan.FastSupport.Apps.Droid.Dependencies
             File.Move(oldPathAndFilename, newPathAndFilename);
         }
 
+        public void DeleteFile(string pathAndFilename)
+        {
+            File.Delete(pathAndFilename);
+        }
+
         public bool Exists(string filename)
         {
             return File.Exists(filename);

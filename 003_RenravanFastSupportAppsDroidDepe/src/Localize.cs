@@ -4,6 +4,9 @@ using System.Globalization;
 using System.Threading;
 using Renravan.FastSupport.Apps.Common.Dependencies;
 using Java.Util;
+using Xamarin.Forms;
+
+[assembly: Dependency(typeof(Renravan.FastSupport.Apps.Droid.Dependencies.Localize))]
 
 namespace Renravan.FastSupport.Apps.Droid.Dependencies
 {

@@ -50,6 +50,15 @@ namespace Plugin.Connectivity
         public event EventHandler<ConnectivityChangedEventArgs> ConnectivityChanged;
 
         /// <summary>
+        /// A phone starting up: no listeners yet, the network as given.
+        /// </summary>
+        public void PowerOn(bool connected)
+        {
+            ConnectivityChanged = null;
+            IsConnected = connected;
+        }
+
+        /// <summary>
         /// Turns the network on or off and tells the listeners, as the phone's broadcast does.
         /// </summary>
         public void Switch(bool connected)
