@@ -5,6 +5,8 @@ using Renravan.FastSupport.Apps.Common.Dependencies;
 using Xamarin.Forms;
 using Xunit;
 
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
 namespace Renravan.FastSupport.Apps.Tests
 {
     /// <summary>
@@ -13,8 +15,12 @@ namespace Renravan.FastSupport.Apps.Tests
     /// </summary>
     public class StartTests
     {
-        public static Screen FreshPhone(string locale = "en_US", bool network = true) =>
-            new Screen(Path.Combine(Path.GetTempPath(), "fastsupport-tests"), true, locale, network: network);
+        public static Screen FreshPhone(string locale = "en_US", bool network = true)
+        {
+            var screen = new Screen(Path.Combine(Path.GetTempPath(), "fastsupport-tests"), true, locale, network: network);
+            Assert.True(screen.WaitFor("(StartupPage)"), screen.Render());
+            return screen;
+        }
 
         [Fact]
         public void FreshInstallOnlineShowsStartupPageWithLoginAndDemo()

@@ -31,7 +31,7 @@ namespace Android
         public TargetIdiom Idiom { get; set; } = TargetIdiom.Phone;
 
         /// <summary>
-        /// The app's private folder; the app sees it as its personal folder (HOME).
+        /// The app's private folder (HOME).
         /// </summary>
         public string DataFolder { get; set; }
 
@@ -58,7 +58,8 @@ namespace Android
         public Phone(string dataFolder)
         {
             DataFolder = dataFolder;
-            Directory.CreateDirectory(dataFolder);
+            // The app's personal folder ($HOME/Documents here) must exist, as it does on a phone.
+            Directory.CreateDirectory(Path.Combine(dataFolder, "Documents"));
             Environment.SetEnvironmentVariable("HOME", dataFolder);
             Current = this;
         }

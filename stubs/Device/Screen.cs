@@ -121,7 +121,7 @@ namespace Device
 
         private void Show(Element element, StringBuilder text, string indent)
         {
-            if (element is VisualElement visual && !visual.IsVisible)
+            if (element == null || element is VisualElement visual && !visual.IsVisible)
                 return;
             switch (element)
             {

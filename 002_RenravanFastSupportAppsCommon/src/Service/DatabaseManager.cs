@@ -3,6 +3,8 @@ using System;
 using System.Threading.Tasks;
 using Renravan.FastSupport.Apps.Common.Dependencies;
 using Renravan.FastSupport.Apps.Common.Logging;
+using Renravan.FastSupport.Apps.Model;
+using Renravan.FastSupport.Apps.Model.Backend;
 using SQLite;
 #endregion
 
@@ -52,7 +54,8 @@ namespace Renravan.FastSupport.Apps.Common.Service
 			try
 			{
 				// The connection is created outside this try, so a failure there propagates
-				// instead of being logged.
+				// instead of being logged. The tables are those of the app's repositories.
+				await DatabaseManager._Db.CreateTablesAsync<Event, Hash>();
 				IsInitialized = true;
 				DatabaseManager._Logger.Debug("Database initialized.");
 			}
@@ -73,6 +76,9 @@ namespace Renravan.FastSupport.Apps.Common.Service
 		{
 			try
 			{
+				await InitializeAsync();
+				await DatabaseManager._Db.DeleteAllAsync<Event>();
+				await DatabaseManager._Db.DeleteAllAsync<Hash>();
 			}
 			catch (Exception e)
 			{

@@ -436,9 +436,9 @@ namespace Renravan.FastSupport.Apps.Common.Views
                 ell.Children.Add(grid);
 
                 var viewCell = new ViewCell();
-                // The cell's enabled state follows IsClosed directly, so an open event's cell is
-                // disabled.
-                viewCell.SetBinding(Cell.IsEnabledProperty, new Binding("IsClosed"));
+                // The cell's enabled state is the inverse of IsClosed: an open event's cell can be
+                // tapped, a closed event's cell cannot.
+                viewCell.SetBinding(Cell.IsEnabledProperty, new Binding("IsClosed", converter: new InvertBooleanConverter()));
 
                 // A swipe or long-press menu action titled by the localized "Close" key, shown as
                 // destructive.
