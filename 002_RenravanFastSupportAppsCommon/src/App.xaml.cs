@@ -139,7 +139,9 @@ namespace Renravan.FastSupport.Apps.Common
                 }
                 else
                 {
-                    // in case the stored username is no longer valid we have to log off
+                    // in case the stored username is no longer valid we have to log off; the
+                    // authentication service needs its client for that
+                    Container.Resolve<IAuthenticationService>().Initialize();
                     await Container.Resolve<IAuthenticationService>().Logout();
 
                     // State is reset before the database is cleared so that the startup page sees

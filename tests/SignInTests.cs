@@ -1,0 +1,105 @@
+using System;
+using System.IO;
+using System.Linq;
+using System.Text.Json.Nodes;
+using Backend;
+using Device;
+using Microsoft.AspNetCore.Builder;
+using Microsoft.Extensions.DependencyInjection;
+using ModernHttpClient;
+using Xunit;
+
+namespace Renravan.FastSupport.Apps.Tests
+{
+    /// <summary>
+    /// Signing in and starting signed in (jobs 1, 3, 14) through MainActivity on the device
+    /// stand-in, against the backend stand-in started on a free loopback port.
+    /// </summary>
+    public class SignInTests : IDisposable
+    {
+        private static readonly string Folder = Path.Combine(Path.GetTempPath(), "fastsupport-tests");
+        private readonly WebApplication _Backend;
+
+        public Store Store { get; }
+
+        public SignInTests()
+        {
+            _Backend = Server.Create("http://127.0.0.1:0");
+            _Backend.StartAsync().Wait();
+            Store = _Backend.Services.GetRequiredService<Store>();
+            NativeMessageHandler.Server = _Backend.Urls.First();
+        }
+
+        public void Dispose()
+        {
+            NativeMessageHandler.Server = null;
+            _Backend.StopAsync().Wait();
+        }
+
+        public static Screen Restart(bool network = true)
+        {
+            var screen = new Screen(Folder, false, network: network);
+            screen.WaitFor("==");
+            return screen;
+        }
+
+        public static Screen SignIn(string email = "anna@example.com")
+        {
+            var screen = StartTests.FreshPhone();
+            screen.Do("tap Login");
+            Assert.True(screen.WaitFor("sign-in page"));
+            screen.Do("type " + email);
+            return screen;
+        }
+
+        [Fact]
+        public void KnownEmailReachesMainPageWithTheUsersEvents()
+        {
+            var screen = SignIn();
+            Assert.True(screen.WaitFor("# 0250000001"), screen.Render());
+            Assert.Contains("Hydraulic pressure too low", screen.Render());
+            Assert.DoesNotContain("EDGETEQ", screen.Render());
+        }
+
+        [Fact]
+        public void EmptyAnswerCancelsAndStaysOnStartupPage()
+        {
+            var screen = SignIn("");
+            Assert.Contains("(StartupPage)", screen.Render());
+            Assert.DoesNotContain("Login failed", screen.Render());
+            Assert.Contains("[ Login ]", screen.Render());
+        }
+
+        [Fact]
+        public void UnknownEmailShowsLoginFailedAndStaysSignedOut()
+        {
+            var screen = SignIn("nobody@example.com");
+            Assert.True(screen.WaitFor("Login failed, please try again"), screen.Render());
+            var state = JsonNode.Parse(File.ReadAllText(Path.Combine(Folder, "Documents", "FastSupport", "applicationState.json")));
+            Assert.False((bool)state["IsLoggedIn"]);
+            Assert.Equal("[]", File.ReadAllText(Path.Combine(Folder, "Documents", "msal.accounts.json")));
+        }
+
+        [Fact]
+        public void RestartPassesTheProfileCheckOrSignsOutWhenTheProfileIsGone()
+        {
+            Assert.True(SignIn().WaitFor("# 0250000001"));
+            Assert.True(Restart().WaitFor("# 0250000001"));
+            lock (Store)
+                Store.Data["users"].AsArray().RemoveAt(0);
+            var screen = Restart();
+            Assert.True(screen.WaitFor("(StartupPage)"), screen.Render());
+            Assert.Equal("[]", File.ReadAllText(Path.Combine(Folder, "Documents", "msal.accounts.json")));
+        }
+
+        [Fact]
+        public void NetworkReturningOnStartupPageWhileSignedInOpensMainPage()
+        {
+            Assert.True(SignIn().WaitFor("# 0250000001"));
+            var screen = Restart(network: false);
+            Assert.Contains("No internet connection", screen.Render());
+            screen.Do("network on");
+            Assert.True(screen.WaitFor("# 0250000001"), screen.Render());
+        }
+    }
+}
