@@ -1,12 +1,7 @@
-using System;
 using System.IO;
 using System.Linq;
 using System.Text.Json.Nodes;
-using Backend;
 using Device;
-using Microsoft.AspNetCore.Builder;
-using Microsoft.Extensions.DependencyInjection;
-using ModernHttpClient;
 using Xunit;
 
 namespace Renravan.FastSupport.Apps.Tests
@@ -15,27 +10,8 @@ namespace Renravan.FastSupport.Apps.Tests
     /// Signing in and starting signed in (jobs 1, 3, 14) through MainActivity on the device
     /// stand-in, against the backend stand-in started on a free loopback port.
     /// </summary>
-    public class SignInTests : IDisposable
+    public class SignInTests : WithBackend
     {
-        private static readonly string Folder = Path.Combine(Path.GetTempPath(), "fastsupport-tests");
-        private readonly WebApplication _Backend;
-
-        public Store Store { get; }
-
-        public SignInTests()
-        {
-            _Backend = Server.Create("http://127.0.0.1:0");
-            _Backend.StartAsync().Wait();
-            Store = _Backend.Services.GetRequiredService<Store>();
-            NativeMessageHandler.Server = _Backend.Urls.First();
-        }
-
-        public void Dispose()
-        {
-            NativeMessageHandler.Server = null;
-            _Backend.StopAsync().Wait();
-        }
-
         public static Screen Restart(bool network = true)
         {
             var screen = new Screen(Folder, false, network: network);

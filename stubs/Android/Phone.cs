@@ -61,6 +61,9 @@ namespace Android
             // The app's personal folder ($HOME/Documents here) must exist, as it does on a phone.
             Directory.CreateDirectory(Path.Combine(dataFolder, "Documents"));
             Environment.SetEnvironmentVariable("HOME", dataFolder);
+            // A phone made in the same process (as tests do) takes over what the earlier one's
+            // app still sends to its main thread, so that work ends instead of waiting forever.
+            Current?.MainThread.RetireInto(MainThread);
             Current = this;
         }
 
@@ -138,7 +141,25 @@ namespace Android
 
         public bool IsMainThread => Thread.CurrentThread == Thread;
 
-        public override void Post(SendOrPostCallback d, object state) => _Queue.Add((d, state));
+        private Looper _Successor;
+
+        public override void Post(SendOrPostCallback d, object state)
+        {
+            if (_Successor != null)
+                _Successor.Post(d, state);
+            else
+                _Queue.Add((d, state));
+        }
+
+        /// <summary>
+        /// Hands the queued and all later messages on to another main thread.
+        /// </summary>
+        public void RetireInto(Looper successor)
+        {
+            _Successor = successor;
+            while (_Queue.TryTake(out var message))
+                successor.Post(message.Callback, message.State);
+        }
 
         public override void Send(SendOrPostCallback d, object state)
         {

@@ -252,8 +252,9 @@ namespace Renravan.FastSupport.Apps.Common.ViewModels
                 };
 
                 // Only a successful PUT marks the solution positive and closes events. Refresh and
-                // navigation to MainPage happen even when the PUT fails.
-                if (await _FeedbackRestService.PutFeedbackAsync(oFeedback, true))
+                // navigation to MainPage happen even when the PUT fails, so a failure is returned,
+                // not thrown.
+                if (await _FeedbackRestService.PutFeedbackAsync(oFeedback, false))
                 {
                     StoreNavigationData.LastSolution.Helpful = Helpful.helpful;
                     StoreNavigationData.LastEvent.EventItem.Closed = true;
@@ -307,7 +308,7 @@ namespace Renravan.FastSupport.Apps.Common.ViewModels
                     Feedback = false
                 };
 
-                if (await _FeedbackRestService.PutFeedbackAsync(oFeedback, true))
+                if (await _FeedbackRestService.PutFeedbackAsync(oFeedback, false))
                 {
                     StoreNavigationData.LastSolution.Helpful = Helpful.nothelpful;
                     StoreNavigationData.LastSolution = null;

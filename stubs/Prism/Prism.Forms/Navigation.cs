@@ -1,6 +1,7 @@
 // Stand-in for Prism's navigation: "/X" makes page X the root; "X" selects the tab of the current
-// TabbedPage that holds X, else pushes X on the navigation stack of the navigating page (for the
-// application, the current tab's). The new page's view model gets OnNavigatingTo/OnNavigatedTo.
+// TabbedPage that holds X, returns to the current tab's first page when X is the root page itself,
+// else pushes X on the navigation stack of the navigating page (for the application, the current
+// tab's). The new page's view model gets OnNavigatingTo/OnNavigatedTo.
 using System.Collections.Generic;
 using System.Linq;
 using System.Threading.Tasks;
@@ -60,7 +61,11 @@ namespace Prism.Navigation
                 }
             }
             if (application.MainPage.GetType().Name == name)
+            {
+                if ((application.MainPage as TabbedPage)?.CurrentPage is NavigationPage current)
+                    await current.PopToRootAsync();
                 return;
+            }
             var navigation = Stack();
             var pushed = Arrive(name, parameters, page => { });
             await navigation.PushAsync(pushed);
