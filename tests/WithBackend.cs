@@ -2,6 +2,7 @@ using System;
 using System.IO;
 using System.Linq;
 using System.Text.Json.Nodes;
+using System.Threading.Tasks;
 using Backend;
 using Microsoft.AspNetCore.Builder;
 using Microsoft.Extensions.DependencyInjection;
@@ -31,8 +32,10 @@ namespace Renravan.FastSupport.Apps.Tests
         public void Dispose()
         {
             NativeMessageHandler.Server = null;
-            _Backend.StopAsync().Wait();
+            StopBackend();
         }
+
+        protected void StopBackend() => Task.Run(() => _Backend.StopAsync()).Wait();
 
         protected JsonObject Event(int id)
         {

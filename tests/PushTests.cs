@@ -1,0 +1,74 @@
+using System.IO;
+using System.Linq;
+using System.Text.Json.Nodes;
+using Device;
+using Xunit;
+
+namespace Renravan.FastSupport.Apps.Tests
+{
+    /// <summary>
+    /// Push notifications, logout signed in and error messages (jobs 11, 12, 13) through
+    /// MainActivity on the device stand-in against the backend stand-in.
+    /// </summary>
+    public class PushTests : WithBackend
+    {
+        private static Screen SignedIn()
+        {
+            var screen = SignInTests.SignIn();
+            Assert.True(screen.WaitFor("# 0250000001"), screen.Render());
+            return screen;
+        }
+
+        [Fact]
+        public void EnteringMainPageSignedInRegistersTheDevice()
+        {
+            var screen = SignedIn();
+            var registration = Store.Registrations.Single();
+            Assert.Equal(screen.Phone.Push.Token, (string)registration["devicetoken"]);
+            Assert.Equal("android", (string)registration["platform"]);
+            Assert.Equal("en", (string)registration["language"]);
+            Assert.Equal("Dev", (string)registration["environment"]);
+            Assert.Equal("anna@example.com", (string)registration["user"]);
+        }
+
+        [Theory]
+        [InlineData("104", "Remove the chips from the trimmer", "(SolutionsPage)")]
+        [InlineData("999", "# 0250000001", "(EventsPage)")]
+        public void TappedNotificationBringsTheAppBackOnTheEventsSolutions(string eventId, string shown, string page)
+        {
+            var screen = SignedIn();
+            screen.Do("background");
+            screen.Do($"push {eventId} Event Edge trimmer blocked");
+            Assert.Contains("notification: Event: Edge trimmer blocked", screen.Render());
+            screen.Do("notification");
+            Assert.True(screen.WaitFor(shown), screen.Render());
+            Assert.Contains(page, screen.Render());
+            Assert.Empty(screen.Phone.Crashes);
+        }
+
+        [Fact]
+        public void LogoutSignedInUnregistersSignsOutAndResets()
+        {
+            var screen = SignedIn();
+            screen.Do("tab Settings");
+            screen.Do("tap Logout");
+            Assert.True(screen.WaitFor("(StartupPage)"));
+            Assert.Empty(Store.Registrations);
+            Assert.Equal("[]", File.ReadAllText(Path.Combine(Folder, "Documents", "msal.accounts.json")));
+            var state = JsonNode.Parse(File.ReadAllText(Path.Combine(Folder, "Documents", "FastSupport", "applicationState.json")));
+            Assert.False((bool)state["IsLoggedIn"]);
+            Assert.Equal("", (string)state["EmailAddress"]);
+        }
+
+        [Fact]
+        public void InIntegrationAnErrorIsShownAsAToast()
+        {
+            var screen = SignedIn();
+            StopBackend();
+            screen.Do("tab Settings");
+            screen.Do("tap Logout");
+            Assert.True(screen.WaitFor("toast: "), screen.Render());
+            Assert.Contains("(SettingsPage)", screen.Render());
+        }
+    }
+}
