@@ -12,13 +12,6 @@ namespace Renravan.FastSupport.Apps.Tests
     /// </summary>
     public class PushTests : WithBackend
     {
-        private static Screen SignedIn()
-        {
-            var screen = SignInTests.SignIn();
-            Assert.True(screen.WaitFor("# 0250000001"), screen.Render());
-            return screen;
-        }
-
         [Fact]
         public void EnteringMainPageSignedInRegistersTheDevice()
         {

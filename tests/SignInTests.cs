@@ -31,8 +31,7 @@ namespace Renravan.FastSupport.Apps.Tests
         [Fact]
         public void KnownEmailReachesMainPageWithTheUsersEvents()
         {
-            var screen = SignIn();
-            Assert.True(screen.WaitFor("# 0250000001"), screen.Render());
+            var screen = SignedIn();
             Assert.Contains("Hydraulic pressure too low", screen.Render());
             Assert.DoesNotContain("EDGETEQ", screen.Render());
         }
@@ -59,7 +58,7 @@ namespace Renravan.FastSupport.Apps.Tests
         [Fact]
         public void RestartPassesTheProfileCheckOrSignsOutWhenTheProfileIsGone()
         {
-            Assert.True(SignIn().WaitFor("# 0250000001"));
+            SignedIn();
             Assert.True(Restart().WaitFor("# 0250000001"));
             lock (Store)
                 Store.Data["users"].AsArray().RemoveAt(0);
@@ -71,7 +70,7 @@ namespace Renravan.FastSupport.Apps.Tests
         [Fact]
         public void NetworkReturningOnStartupPageWhileSignedInOpensMainPage()
         {
-            Assert.True(SignIn().WaitFor("# 0250000001"));
+            SignedIn();
             var screen = Restart(network: false);
             Assert.Contains("No internet connection", screen.Render());
             screen.Do("network on");

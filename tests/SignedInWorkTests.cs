@@ -14,16 +14,6 @@ namespace Renravan.FastSupport.Apps.Tests
     {
         private const string ContactSupport = "Following solutions are available";
 
-        private static Screen SignedIn(string package = null)
-        {
-            var screen = new Screen(Folder, true, packages: package == null ? null : new System.Collections.Generic.Dictionary<string, string> { { package, "tapio-serviceboard" } });
-            Assert.True(screen.WaitFor("(StartupPage)"));
-            screen.Do("tap Login");
-            screen.Do("type anna@example.com");
-            Assert.True(screen.WaitFor("# 0250000001"), screen.Render());
-            return screen;
-        }
-
         private static Screen OnSolution(string solution)
         {
             var screen = SignedIn();

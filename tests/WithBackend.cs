@@ -1,12 +1,15 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Text.Json.Nodes;
 using System.Threading.Tasks;
 using Backend;
+using Device;
 using Microsoft.AspNetCore.Builder;
 using Microsoft.Extensions.DependencyInjection;
 using ModernHttpClient;
+using Xunit;
 
 namespace Renravan.FastSupport.Apps.Tests
 {
@@ -31,11 +34,26 @@ namespace Renravan.FastSupport.Apps.Tests
 
         public void Dispose()
         {
+            Android.Phone.Current?.MainThread.RunUntilQuiet(500);
             NativeMessageHandler.Server = null;
             StopBackend();
         }
 
         protected void StopBackend() => Task.Run(() => _Backend.StopAsync()).Wait();
+
+        /// <summary>
+        /// A fresh install signed in as anna@example.com, on the events list; the package, if
+        /// given, is the service-board app.
+        /// </summary>
+        protected static Screen SignedIn(string package = null)
+        {
+            var screen = new Screen(Folder, true, packages: package == null ? null : new Dictionary<string, string> { { package, "tapio-serviceboard" } });
+            Assert.True(screen.WaitFor("(StartupPage)"));
+            screen.Do("tap Login");
+            screen.Do("type anna@example.com");
+            Assert.True(screen.WaitFor("# 0250000001"), screen.Render());
+            return screen;
+        }
 
         protected JsonObject Event(int id)
         {

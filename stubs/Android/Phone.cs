@@ -152,6 +152,16 @@ namespace Android
         }
 
         /// <summary>
+        /// Runs messages until none has come for the quiet time.
+        /// </summary>
+        public void RunUntilQuiet(int quietMilliseconds)
+        {
+            while (RunOne(TimeSpan.FromMilliseconds(quietMilliseconds)))
+            {
+            }
+        }
+
+        /// <summary>
         /// Hands the queued and all later messages on to another main thread.
         /// </summary>
         public void RetireInto(Looper successor)

@@ -30,6 +30,8 @@ namespace Device
         public Screen(string dataFolder, bool fresh = false, string locale = "en_US", TargetIdiom idiom = TargetIdiom.Phone,
             IDictionary<string, string> packages = null, bool network = true)
         {
+            // An app launched before in this process finishes what it is doing first.
+            Phone.Current?.MainThread.RunUntilQuiet(500);
             if (fresh && System.IO.Directory.Exists(dataFolder))
                 System.IO.Directory.Delete(dataFolder, true);
             Phone = new Phone(dataFolder) { Locale = locale, Idiom = idiom };
@@ -52,12 +54,7 @@ namespace Device
         /// <summary>
         /// Runs the main thread until nothing has come for the quiet time.
         /// </summary>
-        public void Settle(int quietMilliseconds = 300)
-        {
-            while (Phone.MainThread.RunOne(TimeSpan.FromMilliseconds(quietMilliseconds)))
-            {
-            }
-        }
+        public void Settle(int quietMilliseconds = 300) => Phone.MainThread.RunUntilQuiet(quietMilliseconds);
 
         /// <summary>
         /// Runs the main thread until the screen shows the text, or the time is up.
