@@ -25,7 +25,8 @@ namespace Device
                 Enum.Parse<TargetIdiom>(Setting("DEVICE_IDIOM", "Phone")),
                 packages,
                 Setting("DEVICE_NETWORK", "on") != "off");
-            Console.WriteLine(screen.Render());
+            var shown = screen.Render();
+            Console.WriteLine(shown);
             var commands = new BlockingCollection<string>();
             new Thread(() =>
             {
@@ -42,10 +43,13 @@ namespace Device
                         break;
                     Console.WriteLine("> " + command);
                     Console.WriteLine(screen.Do(command));
+                    shown = screen.Render();
                 }
                 else if (commands.IsCompleted)
                     break;
-                screen.Phone.MainThread.RunOne(TimeSpan.FromMilliseconds(10));
+                // What the app shows once its background work is done is shown without asking.
+                if (!screen.Phone.MainThread.RunOne(TimeSpan.FromMilliseconds(10)) && screen.Render() is var now && now != shown)
+                    Console.WriteLine("(the screen changed)" + Environment.NewLine + (shown = now));
             }
         }
     }
