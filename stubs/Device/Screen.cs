@@ -43,9 +43,7 @@ namespace Device
                 _SignIn = new TaskCompletionSource<string>();
                 return _SignIn.Task;
             };
-            var launcher = AppDomain.CurrentDomain.GetAssemblies()
-                .Concat(new[] { Assembly.Load("Renravan.FastSupport.Apps.Droid") })
-                .SelectMany(a => a.GetTypes())
+            var launcher = Assembly.Load("Renravan.FastSupport.Apps.Droid").GetTypes()
                 .First(t => t.GetCustomAttribute<Android.App.ActivityAttribute>()?.MainLauncher == true);
             Phone.Launch(launcher);
             Settle();
