@@ -101,6 +101,9 @@ namespace Renravan.FastSupport.Apps.Tests
             Assert.StartsWith("- 0250000000 | DRILLTEQ V-200 | Solutions available | [Check]", rows[1]);
             Assert.Contains("SAWTEQ B-400", rows[2]);
             Assert.Contains("EDGETEQ S-380", rows[3]);
+            Assert.DoesNotContain("(refreshing)", screen.Do("refresh"));
+            Assert.Equal(rows, Rows(screen));
+            Assert.Empty(screen.Phone.Crashes);
         }
 
         [Fact]

@@ -68,8 +68,9 @@ namespace Renravan.FastSupport.Apps.Common.ViewModels
                 IsBusy = true;
                 var queryParameters = new Dictionary<string, string>();
                 // Passes the fetched response in, so GroupMachines does not issue a second
-                // request.
-                GroupMachines(await _SubscriptonRestService.GetDataAsync(queryParameters, true));
+                // request; in demo mode it shows its fixed machines without asking the service.
+                GroupMachines(_ApplicationStateService.Current?.Environment == ApplicationEnvironment.Demo
+                    ? null : await _SubscriptonRestService.GetDataAsync(queryParameters, true));
             }
             catch (Exception e)
             {
