@@ -53,6 +53,10 @@ namespace Renravan.FastSupport.Apps.Tests
             var state = JsonNode.Parse(File.ReadAllText(Path.Combine(Folder, "Documents", "FastSupport", "applicationState.json")));
             Assert.False((bool)state["IsLoggedIn"]);
             Assert.Equal("[]", File.ReadAllText(Path.Combine(Folder, "Documents", "msal.accounts.json")));
+            screen.Do("tap Login");
+            Assert.True(screen.WaitFor("sign-in page"));
+            screen.Do("type anna@example.com");
+            Assert.True(screen.WaitFor("# 0250000001"), screen.Render());
         }
 
         [Fact]

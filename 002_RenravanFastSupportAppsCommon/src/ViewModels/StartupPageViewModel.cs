@@ -294,8 +294,12 @@ namespace Renravan.FastSupport.Apps.Common.ViewModels
                     else
                     {
                         ((App)Xamarin.Forms.Application.Current)._LoginStarted = false;
+                        // The reset state keeps the environment in use, so the next Login applies
+                        // the same settings.
+                        var environment = _ApplicationStateService.Current.Environment;
                         await _AuthenticationService.Logout();
                         await _ApplicationStateService.Reset();
+                        _ApplicationStateService.Current.Environment = environment;
                         await _DatabaseManager.ClearDbAsync();
                         ShowLoginFailed = true;
                         return;
