@@ -2,6 +2,7 @@ using System.IO;
 using System.Linq;
 using Device;
 using Newtonsoft.Json.Linq;
+using Renravan.FastSupport.Apps.Common.ViewModels;
 using Xunit;
 
 namespace Renravan.FastSupport.Apps.Tests
@@ -17,6 +18,15 @@ namespace Renravan.FastSupport.Apps.Tests
             screen.Do("tap Demo");
             Assert.True(screen.WaitFor("# 0250000000"), screen.Render());
             return screen;
+        }
+
+        /// <summary>
+        /// Taps Show File once the solution page's background load has set the PDF path.
+        /// </summary>
+        public static void ShowFile(Screen screen)
+        {
+            Assert.True(screen.WaitFor(() => !string.IsNullOrEmpty((screen.CurrentPage.BindingContext as SolutionPageViewModel)?.PdfFilePath)), screen.Render());
+            screen.Do("tap Show File");
         }
 
         private static string[] Rows(Screen screen) =>
@@ -74,7 +84,7 @@ namespace Renravan.FastSupport.Apps.Tests
             screen.Do("tap Vacuum pressure too low");
             screen.Do("tap Clean the suction cups");
             Assert.True(screen.WaitFor("(SolutionPage)"));
-            screen.Do("tap Show File");
+            ShowFile(screen);
             Assert.EndsWith("/DemoSolutions.DemoSolution22.pdf }", screen.Phone.StartedActivities.Last().ToString());
             Assert.True(File.Exists(screen.Phone.StartedActivities.Last().Data.ToString().Substring("file://".Length)));
             screen.Do("tap Yes");
@@ -88,7 +98,7 @@ namespace Renravan.FastSupport.Apps.Tests
             var screen = Demo();
             screen.Do("tab Settings");
             screen.Do("tap Terms of use");
-            Assert.Contains("document: general terms and conditions", screen.Render());
+            Assert.True(screen.WaitFor("document: general terms and conditions"), screen.Render());
         }
 
         [Fact]
@@ -140,7 +150,7 @@ namespace Renravan.FastSupport.Apps.Tests
             var screen = Demo();
             screen.Do("tab Settings");
             screen.Do("tap Logout");
-            Assert.Contains("(StartupPage)", screen.Render());
+            Assert.True(screen.WaitFor("(StartupPage)"), screen.Render());
             Assert.Contains("[ Demo ]", screen.Render());
         }
     }

@@ -16,6 +16,7 @@ namespace Renravan.FastSupport.Apps.Tests
         public void EnteringMainPageSignedInRegistersTheDevice()
         {
             var screen = SignedIn();
+            Assert.True(screen.WaitFor(() => Store.Registrations.Count == 1));
             var registration = Store.Registrations.Single();
             Assert.Equal(screen.Phone.Push.Token, (string)registration["devicetoken"]);
             Assert.Equal("android", (string)registration["platform"]);

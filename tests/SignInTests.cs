@@ -76,7 +76,7 @@ namespace Renravan.FastSupport.Apps.Tests
         {
             SignedIn();
             var screen = Restart(network: false);
-            Assert.Contains("No internet connection", screen.Render());
+            Assert.True(screen.WaitFor("No internet connection"), screen.Render());
             screen.Do("network on");
             Assert.True(screen.WaitFor("# 0250000001"), screen.Render());
         }

@@ -27,9 +27,10 @@ namespace Renravan.FastSupport.Apps.Tests
         public void EventsListShowsOpenEventsUnlessClosedOnesAreAskedForAndNamesWithTechnicalDetail()
         {
             var screen = SignedIn();
-            Event(103)["closed"] = true;
+            lock (Store)
+                Event(103)["closed"] = true;
             screen.Do("refresh");
-            Assert.True(screen.WaitFor("Chain lubrication", 1) == false);
+            Assert.True(screen.WaitFor(() => !screen.Render().Contains("Chain lubrication")), screen.Render());
             screen.Do("tab Settings");
             screen.Do("toggle 1");
             screen.Do("toggle 2");
@@ -44,10 +45,10 @@ namespace Renravan.FastSupport.Apps.Tests
         {
             var screen = SignedIn();
             screen.Do("action Close Hydraulic");
-            Assert.True(Closed(101) && Closed(102));
+            Assert.True(screen.WaitFor(() => Closed(101) && Closed(102)));
             Assert.False(Closed(103));
-            Assert.True(screen.WaitFor("Chain lubrication"));
-            Assert.DoesNotContain("Hydraulic", screen.Render());
+            Assert.True(screen.WaitFor(() => !screen.Render().Contains("Hydraulic")), screen.Render());
+            Assert.Contains("Chain lubrication", screen.Render());
         }
 
         [Fact]
@@ -64,7 +65,7 @@ namespace Renravan.FastSupport.Apps.Tests
             Assert.Contains("dialog: Close Event", screen.Render());
             screen.Do("press Yes");
             Assert.True(screen.WaitFor("(EventsPage)"));
-            Assert.True(Closed(101) && Closed(102));
+            Assert.True(screen.WaitFor(() => Closed(101) && Closed(102)));
         }
 
         [Fact]
@@ -82,7 +83,7 @@ namespace Renravan.FastSupport.Apps.Tests
         public void SolutionPdfIsFetchedOnceAndYesPutsFeedbackClosesTheGroupAndReturns()
         {
             var screen = OnSolution("Refill the hydraulic oil");
-            screen.Do("tap Show File");
+            DemoTests.ShowFile(screen);
             var file = screen.Phone.StartedActivities.Last().Data.ToString().Substring("file://".Length);
             Assert.EndsWith("/Attachments/701.pdf", file);
             var original = File.ReadAllBytes(file);
@@ -90,7 +91,7 @@ namespace Renravan.FastSupport.Apps.Tests
                 Store.Data["attachments"][0]["data"] = "AAAA";
             screen.Do("back");
             screen.Do("tap Refill the hydraulic oil");
-            screen.Do("tap Show File");
+            DemoTests.ShowFile(screen);
             Assert.Equal(original, File.ReadAllBytes(file));
             screen.Do("tap Yes");
             Assert.True(screen.WaitFor("(EventsPage)"), screen.Render());

@@ -57,16 +57,22 @@ namespace Device
         /// <summary>
         /// Runs the main thread until the screen shows the text, or the time is up.
         /// </summary>
-        public bool WaitFor(string text, int seconds = 15)
+        public bool WaitFor(string text, int seconds = 15) => WaitFor(() => Render().Contains(text), seconds);
+
+        /// <summary>
+        /// Runs the main thread until the condition (on the screen, the phone or a server) holds,
+        /// or the time is up.
+        /// </summary>
+        public bool WaitFor(Func<bool> condition, int seconds = 15)
         {
             var until = DateTime.UtcNow.AddSeconds(seconds);
             while (DateTime.UtcNow < until)
             {
-                if (Render().Contains(text))
+                if (condition())
                     return true;
                 Phone.MainThread.RunOne(TimeSpan.FromMilliseconds(50));
             }
-            return Render().Contains(text);
+            return condition();
         }
 
         public Page CurrentPage

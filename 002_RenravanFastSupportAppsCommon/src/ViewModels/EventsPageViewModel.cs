@@ -25,6 +25,7 @@ namespace Renravan.FastSupport.Apps.Common.ViewModels
         private readonly INavigationService _NavigationService;
         private readonly EventDataProvider _EventDataProvider;
         private bool _ShowTapioName;
+        private int _GroupEventsRuns;
         private readonly IGenericRestService<Event> _EventRestService;
         private readonly IApplicationStateService _ApplicationStateService;
         private readonly IFeedbackRestService _FeedbackRestService;
@@ -315,6 +316,7 @@ namespace Renravan.FastSupport.Apps.Common.ViewModels
         /// </summary>
         private async void GroupEvents()
         {
+            var run = System.Threading.Interlocked.Increment(ref _GroupEventsRuns);
             try
             {
                 // Unless closed events are enabled, only open events are used in every later step.
@@ -525,17 +527,20 @@ namespace Renravan.FastSupport.Apps.Common.ViewModels
                 }
 
                 // The shown list is replaced as a whole on the main thread, after the awaited
-                // subscription call, so the view gets one change.
+                // subscription call, so the view gets one change; a run for older data that
+                // finishes late does not replace the list of a newer one.
                 Device.BeginInvokeOnMainThread(() =>
                 {
-                    EventsGrouped = SortedShownEvents;
+                    if (run == _GroupEventsRuns)
+                        EventsGrouped = SortedShownEvents;
                 });
 
             }
-            catch (System.Exception)
+            catch (System.Exception e)
             {
-
-                throw;
+                // Runs off the main thread after a data change, where a thrown exception would
+                // end the app; the last shown groups stay.
+                _AppLogger.Error(e.ToString());
             }
         }
 
