@@ -23,7 +23,7 @@ namespace Renravan.FastSupport.Apps.Tests
         /// <summary>
         /// Taps Show File once the solution page's background load has set the PDF path.
         /// </summary>
-        public static void ShowFile(Screen screen)
+        internal static void ShowFile(Screen screen)
         {
             Assert.True(screen.WaitFor(() => !string.IsNullOrEmpty((screen.CurrentPage.BindingContext as SolutionPageViewModel)?.PdfFilePath)), screen.Render());
             screen.Do("tap Show File");
