@@ -38,7 +38,7 @@ namespace Renravan.FastSupport.Apps.Model
             get { return Newtonsoft.Json.JsonConvert.SerializeObject(this); }
             set
             {
-                var evt = Newtonsoft.Json.JsonConvert.DeserializeObject<Event>( value );
+                var evt = Newtonsoft.Json.JsonConvert.DeserializeObject<AssignedMachine>( value );
                 Xciles.PclValueInjecter.StaticValueInjecter.InjectFrom( this, evt );
             }
         }

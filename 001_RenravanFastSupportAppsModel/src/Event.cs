@@ -10,7 +10,7 @@ namespace Renravan.FastSupport.Apps.Model
     /// </summary>
     public class Event : ModelBase
     {
-        [SQLite.Ignore]
+        [SQLite.PrimaryKey]
         [JsonProperty("eventId")]
         public int Id { get; set; }
 

@@ -6,7 +6,7 @@ namespace Renravan.FastSupport.Apps.Model
 {
     /// <summary>
     /// Unlike most models, these members are not SQLite-ignored, so they are stored as columns.
-    /// Settings is an object, so it cannot be a column as it stands.
+    /// Settings is an object, so it is SQLite-ignored.
     /// </summary>
     public class Machine : ModelBase
     {
@@ -19,6 +19,7 @@ namespace Renravan.FastSupport.Apps.Model
         [JsonProperty("type")]
         public string Type { get; set; }
 
+        [SQLite.Ignore]
         [JsonProperty("fastsupportsettings")]
         public FastSupportSettings Settings { get; set; }
 

@@ -23,8 +23,8 @@ namespace Renravan.FastSupport.Apps.Model
     public abstract class ModelBase : IIdentifiable
     {
         /// <summary>
-        /// The string Id is the SQLite primary key for every subclass, so rows need a unique
-        /// non-null Id.
+        /// The string Id is the SQLite primary key of every subclass that does not hide it with its
+        /// own Id (Event and Solution are keyed by theirs), so rows need a unique non-null Id.
         /// </summary>
         [SQLite.PrimaryKey]
         [JsonProperty("id")]

@@ -26,7 +26,7 @@ namespace Renravan.FastSupport.Apps.Model
         [JsonIgnore]
         public Feedback Feedback { get; set; }
 
-        [SQLite.Ignore]
+        [SQLite.PrimaryKey]
         [JsonProperty("solutionId")]
         public int Id { get; set; }
 

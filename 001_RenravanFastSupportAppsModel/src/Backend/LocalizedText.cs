@@ -46,7 +46,7 @@ namespace Renravan.FastSupport.Apps.Model.Backend
 
         public override int GetHashCode()
         {
-            return base.GetHashCode();
+            return this.Aggregate(Count, (hash, pair) => hash ^ pair.Key.GetHashCode());
         }
     }
 }
