@@ -2,6 +2,7 @@ using System.IO;
 using System.Linq;
 using System.Text.Json.Nodes;
 using Device;
+using Renravan.FastSupport.Apps.Common.Helpers;
 using Xunit;
 
 namespace Renravan.FastSupport.Apps.Tests
@@ -38,6 +39,17 @@ namespace Renravan.FastSupport.Apps.Tests
             Assert.True(screen.WaitFor(shown), screen.Render());
             Assert.Contains(page, screen.Render());
             Assert.Empty(screen.Phone.Crashes);
+        }
+
+        [Fact]
+        public void NotificationTappedWhileTheServerIsDownGoesBackToTheEventsList()
+        {
+            var screen = SignedIn();
+            screen.Do("background");
+            StopBackend();
+            screen.Do("push 104 Event Edge trimmer blocked");
+            screen.Do("notification");
+            Assert.True(screen.WaitFor(() => StoreNavigationData.LastNotification == null && screen.Render().Contains("(EventsPage)")), screen.Render());
         }
 
         [Fact]

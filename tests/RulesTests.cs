@@ -48,12 +48,18 @@ namespace Renravan.FastSupport.Apps.Tests
             Directory.CreateDirectory(Path.Combine(home, "Documents"));
             System.Environment.SetEnvironmentVariable("HOME", home);
             var service = new ApplicationStateServiceJson(new FileSystemServiceJson());
+            Assert.Equal(ApplicationEnvironment.Integration, service.LoadFromDiskAsync().Result.Environment);
             Assert.Equal(ApplicationEnvironment.Integration, service.LoadFromDisk().Environment);
             service.PersistToDiskAsync(new ApplicationState { Environment = ApplicationEnvironment.Production, EmailAddress = "a@b.c", ShowClosedEvents = true }).Wait();
             var loaded = new ApplicationStateServiceJson(new FileSystemServiceJson()).LoadFromDiskAsync().Result;
             Assert.Equal(ApplicationEnvironment.Production, loaded.Environment);
             Assert.Equal("a@b.c", loaded.EmailAddress);
             Assert.True(loaded.ShowClosedEvents);
+            var file = Path.Combine(home, "Documents", "FastSupport", "applicationState.json");
+            File.Delete(file);
+            Directory.CreateDirectory(file);
+            Assert.ThrowsAny<System.Exception>(() => service.PersistToDiskAsync(new ApplicationState()).Wait());
+            Assert.Equal("a@b.c", service.Current.EmailAddress);
         }
     }
 }

@@ -2,6 +2,9 @@ using System.IO;
 using System.Linq;
 using System.Text.Json.Nodes;
 using Device;
+using Prism;
+using Renravan.FastSupport.Apps.Common.Contracts;
+using Xamarin.Forms;
 using Xunit;
 
 namespace Renravan.FastSupport.Apps.Tests
@@ -69,6 +72,21 @@ namespace Renravan.FastSupport.Apps.Tests
             var screen = Restart();
             Assert.True(screen.WaitFor("(StartupPage)"), screen.Render());
             Assert.Equal("[]", File.ReadAllText(Path.Combine(Folder, "Documents", "msal.accounts.json")));
+        }
+
+        [Fact]
+        public void RestartOfflineAfterSwitchingToProductionSignsOutBackToTheBuildsEnvironment()
+        {
+            var screen = StartTests.FreshPhone();
+            for (var i = 0; i < 5; i++)
+                screen.Do("tap FentavanLogo");
+            screen.Do("tap Login");
+            Assert.True(screen.WaitFor("sign-in page"));
+            screen.Do("type anna@example.com");
+            Assert.True(screen.WaitFor("# 0250000001"), screen.Render());
+            screen = Restart(network: false);
+            var state = ((PrismApplicationBase)Application.Current).Container.Resolve<IApplicationStateService>();
+            Assert.True(screen.WaitFor(() => !state.Current.IsLoggedIn && state.Current.Environment == ApplicationEnvironment.Integration));
         }
 
         [Fact]

@@ -1,4 +1,5 @@
 using System;
+using System.Text.RegularExpressions;
 using Xamarin.Forms;
 
 namespace Renravan.FastSupport.Apps.Common.Converters
@@ -13,12 +14,12 @@ namespace Renravan.FastSupport.Apps.Common.Converters
 			if (dtOffset == DateTimeOffset.MinValue) return "0";
 
 			// A string parameter is used as the format; otherwise the culture's default format
-			// applies.
+			// applies. One leading zero is dropped, e.g. "09:15" gives "9:15" and "00:30" "0:30".
 			var format = parameter as string;
 			if (format == null)
-				return dtOffset.Value.ToLocalTime().ToString(System.Globalization.CultureInfo.CurrentCulture).TrimStart(new char[] { '0' });
+				return Regex.Replace(dtOffset.Value.ToLocalTime().ToString(System.Globalization.CultureInfo.CurrentCulture), "^0(?=\\d)", "");
 			else
-				return dtOffset.Value.ToLocalTime().ToString(format, System.Globalization.CultureInfo.CurrentCulture).TrimStart(new char[] { '0' });
+				return Regex.Replace(dtOffset.Value.ToLocalTime().ToString(format, System.Globalization.CultureInfo.CurrentCulture), "^0(?=\\d)", "");
 		}
 		public object ConvertBack(object value, Type targetType, object parameter, System.Globalization.CultureInfo culture)
 		{

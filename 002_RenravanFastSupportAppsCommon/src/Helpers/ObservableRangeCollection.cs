@@ -70,6 +70,8 @@ namespace Renravan.FastSupport.Apps.Common.Helpers
             foreach (var i in collection) Items.Remove(i);
 
             // A single Reset is raised even when nothing was removed.
+            OnPropertyChanged(new PropertyChangedEventArgs("Count"));
+            OnPropertyChanged(new PropertyChangedEventArgs("Item[]"));
             OnCollectionChanged(new NotifyCollectionChangedEventArgs(NotifyCollectionChangedAction.Reset));
         }
 

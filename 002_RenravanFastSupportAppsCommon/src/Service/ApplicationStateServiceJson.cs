@@ -87,8 +87,8 @@ namespace Renravan.FastSupport.Apps.Common.Service
             {
                 await _Semaphore.WaitAsync();
                 var applicationState = await _FileSystemService.ReadObjectFromFileAsync<ApplicationState>(ApplicationStateFileName);
-                // Unlike LoadFromDisk, a missing file leaves Environment at its default value.
-                Current = applicationState ?? new ApplicationState();
+                // As in LoadFromDisk, a missing file yields a new state with the build's environment.
+                Current = applicationState ?? new ApplicationState { Environment = PossibleApplicationEnvironment() };
 
                 OnStateLoaded(Current);
                 return Current;
@@ -120,6 +120,7 @@ namespace Renravan.FastSupport.Apps.Common.Service
             }
             catch (Exception)
             {
+                throw;
             }
             finally
             {

@@ -63,8 +63,7 @@ namespace Renravan.FastSupport.Apps.Common.Service
         }
 
         /// <summary>
-        /// The status code is not checked and throwOnError is ignored, so an error response body
-        /// becomes the MimeType text.
+        /// An error status gives MimeType.NONE, or throws when throwOnError is set.
         /// </summary>
         public async Task<MimeType> GetMimeType(string attachmentId, bool throwOnError = false)
         {
@@ -73,6 +72,8 @@ namespace Renravan.FastSupport.Apps.Common.Service
                 string url = $"Attachments/{attachmentId}/MimeType";
                 var request = new HttpRequestMessage(HttpMethod.Get, url);
                 var response = await httpClient.SendAsync(request);
+                if (!EnsureSuccessStatusCode(response, throwOnError))
+                    return MimeType.NONE;
 
                 var mimeType = await response.Content.ReadAsStringAsync();
 

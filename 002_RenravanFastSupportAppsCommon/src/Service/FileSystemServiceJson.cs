@@ -75,6 +75,7 @@ namespace Renravan.FastSupport.Apps.Common.Service
             }
             catch (Exception)
             {
+                throw;
             }
         }
 

@@ -133,8 +133,9 @@ namespace Renravan.FastSupport.Apps.Common.Service
 
                          Data = list;
                      }
-                     catch (Exception)
+                     catch (Exception e)
                      {
+                         _Logger.Error(e.ToString());
                      }
                      finally
                      {
@@ -175,10 +176,10 @@ namespace Renravan.FastSupport.Apps.Common.Service
                              // Data is cleared first, so listeners see an empty list even when
                              // nothing is loaded afterwards.
                              Data = new List<T>();
-                             List<T> list = null;
+                             List<T> list = await GetDataFromLocalDb();
                              
-                             // list is always null here, so without loadFromServerIfEmpty the
-                             // method returns and Data stays empty.
+                             // With no stored rows and without loadFromServerIfEmpty the method
+                             // returns and Data stays empty.
                              if (list == null || list.Count == 0)
                              {
                                  if (loadFromServerIfEmpty)
@@ -192,12 +193,13 @@ namespace Renravan.FastSupport.Apps.Common.Service
                                      return;
                                  }
                              }
-                             // In the demo environment list is still null at this point, which
-                             // leaves Data as an empty list.
+                             // In the demo environment list still holds no rows at this point,
+                             // which leaves Data as an empty list.
                              Data = list;
                          }
-                         catch (Exception)
+                         catch (Exception e)
                          {
+                             _Logger.Error(e.ToString());
                          }
                          finally
                          {

@@ -37,7 +37,8 @@ namespace Renravan.FastSupport.Apps.Common.Service
             using (var httpClient = await AuthenticationService.GetTokenizedHttpClient())
             {
                 HttpResponseMessage responseMessage = await httpClient.GetAsync($"{GetParametrizedUrl(paremters)}");
-                EnsureSuccessStatusCode(responseMessage, throwOnError);
+                if (!EnsureSuccessStatusCode(responseMessage, throwOnError))
+                    return null;
                 var content = await responseMessage.Content.ReadAsStringAsync();
                 return JsonConvert.DeserializeObject<Response<List<T>>>(content);
             }
@@ -48,7 +49,8 @@ namespace Renravan.FastSupport.Apps.Common.Service
             using (var httpClient = await AuthenticationService.GetTokenizedHttpClient())
             {
                 var response = await httpClient.GetAsync($"{GetParametrizedUrl(SkipEndpointMapping: true, NewEndpoint: $"{EndpointMapping[typeof(T)]}/{id}")}");
-                EnsureSuccessStatusCode(response, throwOnError);
+                if (!EnsureSuccessStatusCode(response, throwOnError))
+                    return null;
                 var content = await response.Content.ReadAsStringAsync();
                 return JsonConvert.DeserializeObject<Response<T>>(content);
             }

@@ -349,9 +349,8 @@ namespace Renravan.FastSupport.Apps.Common.ViewModels
                         }
                         else
                         {
-                            // 100 / Count() is integer division, so three solutions with no rates
-                            // get 33 each, not 33.3.
-                            Sol.RelativeSuccessRate = 100 / item.EventItem.LcsRule.Solutions.Count();
+                            // Equal shares, e.g. three solutions with no rates get 33.3 each.
+                            Sol.RelativeSuccessRate = 100d / item.EventItem.LcsRule.Solutions.Count();
                             Sol.RelativeSuccessRate = Math.Round(Sol.RelativeSuccessRate, 1);
                         }
 

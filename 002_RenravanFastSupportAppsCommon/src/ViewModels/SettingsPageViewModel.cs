@@ -71,8 +71,8 @@ namespace Renravan.FastSupport.Apps.Common.ViewModels
         }
 
         /// <summary>
-        /// This overload takes no IActivityManager, so _ActivityManager stays null and the Android
-        /// privacy policy path would throw when used from an instance built here.
+        /// This overload takes no IActivityManager, so _ActivityManager stays null and the privacy
+        /// policy opens in the full-screen page, as on the other platforms.
         /// </summary>
         public SettingsPageViewModel(
             IApplicationStateService applicationStateService,
@@ -191,9 +191,9 @@ namespace Renravan.FastSupport.Apps.Common.ViewModels
         private void ShowPrivacyPolicyExecute()
         {
             var path = PrivacyPolicyFileName;
-            // On Android the embedded policy file is handed to an external viewer; other platforms
-            // show it in the full-screen page.
-            if (Device.RuntimePlatform == Device.Android)
+            // On Android the embedded policy file is handed to an external viewer; other platforms,
+            // or an instance without an activity manager, show it in the full-screen page.
+            if (Device.RuntimePlatform == Device.Android && _ActivityManager != null)
             {
                 _ActivityManager.ShowEmbeddedFileExternally(path);
             }

@@ -104,13 +104,14 @@ namespace Renravan.FastSupport.Apps.Common.ViewModels
         }
         /// <summary>
         /// Restores the PDF path saved when the page went inactive, on the main thread because it
-        /// updates a bound property.
+        /// updates a bound property. Before the page was ever inactive nothing is saved, and the
+        /// loaded path stays.
         /// </summary>
         private void OnIsActiveChanged(object sender, EventArgs e)
         {
             Device.BeginInvokeOnMainThread(() =>
             {
-                PdfFilePath = DocumentFilePathOnNavigateAway;
+                PdfFilePath = DocumentFilePathOnNavigateAway ?? PdfFilePath;
             });
 
         }
@@ -118,9 +119,9 @@ namespace Renravan.FastSupport.Apps.Common.ViewModels
         public override void OnNavigatedTo(NavigationParameters parameters)
         {
             base.OnNavigatedTo(parameters);
-            // Runs without the null check the constructors use; if ParentSolution is null,
-            // LoadAttachements throws inside the task and the error is never observed.
-            Task.Run(LoadAttachements);
+            // Same null check as the constructors: with no solution there is nothing to load.
+            if (ParentSolution != null)
+                Task.Run(LoadAttachements);
         }
 
         public event EventHandler IsActiveChanged;
@@ -229,8 +230,8 @@ namespace Renravan.FastSupport.Apps.Common.ViewModels
         }
 
         /// <summary>
-        /// Demo mode sends nothing. The IsBusy check happens before the main-thread update sets it,
-        /// so two quick taps can both pass.
+        /// Demo mode sends nothing. IsBusy is set at once on the tapping thread, so a second quick
+        /// tap finds it set.
         /// </summary>
         private async void SolutionHelpfulCommandExecute(object obj)
         {
@@ -240,10 +241,7 @@ namespace Renravan.FastSupport.Apps.Common.ViewModels
                 {
                     return;
                 }
-                Device.BeginInvokeOnMainThread(() =>
-                {
-                    IsBusy = true;
-                });
+                IsBusy = true;
                 EventSolution oFeedback = new EventSolution
                 {
                     SolutionId = ParentSolution.Id,
@@ -296,10 +294,7 @@ namespace Renravan.FastSupport.Apps.Common.ViewModels
                 {
                     return;
                 }
-                Device.BeginInvokeOnMainThread(() =>
-                {
-                    IsBusy = true;
-                });
+                IsBusy = true;
 
                 EventSolution oFeedback = new EventSolution
                 {

@@ -110,7 +110,7 @@ namespace Renravan.FastSupport.Apps.Common.ViewModels
 
 			foreach (var eventEvent in this._EventDataProvider?.Data)
 			{
-				if (this.ParentEvent.Id == eventEvent.Id)
+				if (this.ParentEvent?.Id == eventEvent.Id)
 				{
 					Device.BeginInvokeOnMainThread(() =>
 					{
@@ -191,7 +191,15 @@ namespace Renravan.FastSupport.Apps.Common.ViewModels
 		{
 			if (StoreNavigationData.LastNotification != null)
 			{
-				var response = await _EventRestService.GetDataWithIdAsync(StoreNavigationData.LastNotification.ItemId, false);
+				Model.Backend.Response<Event> response = null;
+				try
+				{
+					response = await _EventRestService.GetDataWithIdAsync(StoreNavigationData.LastNotification.ItemId, false);
+				}
+				catch (Exception)
+				{
+					// A request that fails, e.g. with the server out of reach, counts as no response.
+				}
 				// A null response clears the pending notification so returning to the page does
 				// not fetch it again.
 				if (response == null)
@@ -203,6 +211,15 @@ namespace Renravan.FastSupport.Apps.Common.ViewModels
 				}
 
 				var eventItem = response?.Content;
+				// Cleared before the null check so a missing event does not leave the notification
+				// pending.
+				StoreNavigationData.LastNotification = null;
+				if (eventItem == null)
+				{
+					Device.BeginInvokeOnMainThread(async () => await _NavigationService.NavigateAsync("/MainPage"));
+					return;
+				}
+
 				var eventViewModel = EventViewModel.GenerateViewModel(eventItem);
 				StoreNavigationData.LastEvent = eventViewModel;
 				// Turns absolute success rates into shares of 100, one decimal place. Example:
@@ -221,15 +238,6 @@ namespace Renravan.FastSupport.Apps.Common.ViewModels
 						item.RelativeSuccessRate = 100d / eventViewModel.EventItem.LcsRule.Solutions.Count();
 						item.RelativeSuccessRate = Math.Round(item.RelativeSuccessRate, 1);
 					}
-				}
-
-				// Cleared before the null check so a missing event does not leave the notification
-				// pending.
-				StoreNavigationData.LastNotification = null;
-				if (eventItem == null)
-				{
-					Device.BeginInvokeOnMainThread(async () => await _NavigationService.NavigateAsync("/MainPage"));
-					return;
 				}
 
 				Device.BeginInvokeOnMainThread(() =>

@@ -40,9 +40,6 @@ namespace Renravan.FastSupport.Apps.Common.ViewModels
             _AuthenticationService = authenticationService;
             _ErrorHandler = errorHandler;
             _ApplicationStateService = applicationStateService;
-            // Overwrites the environment before SetApplicationEnvironment runs, so that method's
-            // comparison sees the value just written.
-            _ApplicationStateService.Current.Environment = PossibleApplicationEnvironment();
             _PushNotificationManager = pushNotificationManager;
             _DeviceInformation = deviceInformation;
             _NetworkManager = networkManager;
@@ -81,7 +78,6 @@ namespace Renravan.FastSupport.Apps.Common.ViewModels
             _AuthenticationService = authenticationService;
             _ErrorHandler = errorHandler;
             _ApplicationStateService = applicationStateService;
-            _ApplicationStateService.Current.Environment = PossibleApplicationEnvironment();
             _PushNotificationManager = pushNotificationManager;
             _NetworkManager = networkManager;
             _NetworkManager.ConnectionStateChanged += async (e, s) =>
@@ -104,7 +100,7 @@ namespace Renravan.FastSupport.Apps.Common.ViewModels
         /// <summary>
         /// If the stored environment is not NotSet, not Demo, and differs from the build's
         /// environment, it signs out and resets state. Unregistering and logout only happen while
-        /// online.
+        /// online. Then the build's environment is set.
         /// </summary>
         private async void SetApplicationEnvironment()
         {
@@ -117,6 +113,7 @@ namespace Renravan.FastSupport.Apps.Common.ViewModels
                 }
                 await _ApplicationStateService.Reset();
             }
+            _ApplicationStateService.Current.Environment = PossibleApplicationEnvironment();
         }
 
 
