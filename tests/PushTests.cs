@@ -2,7 +2,10 @@ using System.IO;
 using System.Linq;
 using System.Text.Json.Nodes;
 using Device;
+using Prism;
+using Renravan.FastSupport.Apps.Common.Contracts;
 using Renravan.FastSupport.Apps.Common.Helpers;
+using Xamarin.Forms;
 using Xunit;
 
 namespace Renravan.FastSupport.Apps.Tests
@@ -64,6 +67,8 @@ namespace Renravan.FastSupport.Apps.Tests
             var state = JsonNode.Parse(File.ReadAllText(Path.Combine(Folder, "Documents", "FastSupport", "applicationState.json")));
             Assert.False((bool)state["IsLoggedIn"]);
             Assert.Equal("", (string)state["EmailAddress"]);
+            var authentication = ((PrismApplicationBase)Application.Current).Container.Resolve<IAuthenticationService>();
+            Assert.Null(authentication.GetTokenizedHttpClient().Result.DefaultRequestHeaders.Authorization.Parameter);
         }
 
         [Fact]

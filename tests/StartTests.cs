@@ -69,6 +69,7 @@ namespace Renravan.FastSupport.Apps.Tests
         [InlineData("de_DE", "de")]
         [InlineData("xx_YY", "en")]
         [InlineData("en_ES", "en")]
+        [InlineData("gsw_CH", "de")]
         public void DeviceLocalePicksTheCultureWithLocalizesFallbacks(string locale, string language)
         {
             FreshPhone(locale);

@@ -71,6 +71,7 @@ namespace Renravan.FastSupport.Apps.Droid.Dependencies
             catch (Exception ex)
             {
                 //couldn't create instance of PublicClientApplication. Configuration probably wrong.
+                _Logger.Error(ex.ToString());
             }
             
             // This is set even if building the client failed, so a later Initialize call does not
@@ -163,8 +164,8 @@ namespace Renravan.FastSupport.Apps.Droid.Dependencies
         }
 
         /// <summary>
-        /// Removes every cached account and then resets the application state. Errors are only
-        /// logged, so the caller cannot tell whether logout fully succeeded.
+        /// Removes every cached account, forgets the token and then resets the application state.
+        /// Errors are only logged, so the caller cannot tell whether logout fully succeeded.
         /// </summary>
         public async Task Logout()
         {
@@ -177,6 +178,7 @@ namespace Renravan.FastSupport.Apps.Droid.Dependencies
                 {
                     await _PublicClientApplication.RemoveAsync(account);
                 }
+                _Token = null;
 
                 await _ApplicationStateService.Reset();
 

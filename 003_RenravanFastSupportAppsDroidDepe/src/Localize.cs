@@ -24,9 +24,9 @@ namespace Renravan.FastSupport.Apps.Droid.Dependencies
         public CultureInfo GetCurrentCultureInfo()
         {
             string androidLocale = "en";
-            // The Android locale name is read as language_COUNTRY. AndroidToDotnetLanguage only
-            // rewrites the few hyphenated names listed in it.
-            androidLocale = AndroidToDotnetLanguage(Java.Util.Locale.GetDefault(Java.Util.Locale.Category.Display).ToString());
+            // The Android locale name language_COUNTRY becomes the .NET form language-COUNTRY.
+            // AndroidToDotnetLanguage then rewrites the few names listed in it.
+            androidLocale = AndroidToDotnetLanguage(Java.Util.Locale.GetDefault(Java.Util.Locale.Category.Display).ToString().Replace("_", "-"));
 
             if (_CultureInfoCache.ContainsKey(androidLocale))
             {

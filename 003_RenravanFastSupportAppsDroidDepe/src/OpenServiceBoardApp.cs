@@ -22,6 +22,7 @@ namespace Renravan.FastSupport.Apps.Droid.Dependencies
         private readonly string _ServiceBoardAppUrl = "tapio-serviceboard://";
         private readonly string _ServiceBoardAppStoreUrl = "https://play.google.com/store/apps/details?id=com.tapio.serviceboard";
         private Context Context;
+        private static readonly ILogger _Logger = LogManager.GetLogger<OpenServiceBoardApp>();
 
         public event EventHandler UserRespondedToCloseEvent;
 
@@ -44,7 +45,8 @@ namespace Renravan.FastSupport.Apps.Droid.Dependencies
                 {
                     Android.Net.Uri uri = Android.Net.Uri.Parse(_ServiceBoardAppStoreUrl);
                     Intent intent = new Intent(Intent.ActionView, uri);
-                    // Starting an activity from the application context outside an activity.
+                    // Starting an activity from the application context needs a new task.
+                    intent.AddFlags(ActivityFlags.NewTask);
                     Context.StartActivity(intent);
                 });
                 builder.SetNegativeButton(Common.Properties.resources.Cancel,
@@ -70,6 +72,7 @@ namespace Renravan.FastSupport.Apps.Droid.Dependencies
                 {
                     Android.Net.Uri uri = Android.Net.Uri.Parse(uri2Serviceboard.ToString());
                     Intent intent = new Intent(Intent.ActionView, uri);
+                    intent.AddFlags(ActivityFlags.NewTask);
                     Context.StartActivity(intent);
                     // Returns true only when an activity accepted the intent. A missing handler
                     // gives false.
@@ -84,6 +87,7 @@ namespace Renravan.FastSupport.Apps.Droid.Dependencies
             }
             catch (Exception e)
             {
+                _Logger.Error(e.ToString());
                 return false;
             }
         }

@@ -1,5 +1,6 @@
 // Stand-in for Android's Android.App, Android.Content, Android.Content.PM, Android.Net, Android.OS,
-// Android.Widget, Android.Support.V7.App and Java.Util: called members only, over the Phone.
+// Android.Util, Android.Widget, Android.Support.V7.App and Java.Util: called members only, over the
+// Phone.
 using System;
 using System.Collections.Generic;
 using Android.Content;
@@ -86,7 +87,21 @@ namespace Android.Content
     {
         public PackageManager PackageManager { get; } = new PackageManager();
         public string PackageName => Phone.Current.PackageName;
-        public void StartActivity(Intent intent) => Phone.Current.StartActivity(intent);
+        /// <summary>
+        /// As on the phone, a context that is not an activity starts activities only in a new task.
+        /// </summary>
+        public void StartActivity(Intent intent)
+        {
+            if (!(this is App.Activity) && (intent.Flags & ActivityFlags.NewTask) == 0)
+                throw new Util.AndroidRuntimeException("Calling startActivity() from outside of an Activity context requires the FLAG_ACTIVITY_NEW_TASK flag.");
+            Phone.Current.StartActivity(intent);
+        }
+    }
+
+    [Flags]
+    public enum ActivityFlags
+    {
+        NewTask = 0x10000000,
     }
 
     public class ActivityNotFoundException : Exception
@@ -105,13 +120,23 @@ namespace Android.Content
         public string Action { get; }
         public Net.Uri Data { get; }
         public string Package { get; private set; }
+        public ActivityFlags Flags { get; private set; }
         public Dictionary<string, string> Extras { get; } = new Dictionary<string, string>();
 
         public Intent SetPackage(string packageName) { Package = packageName; return this; }
+        public Intent AddFlags(ActivityFlags flags) { Flags |= flags; return this; }
         public Intent PutExtra(string name, string value) { Extras[name] = value; return this; }
         public string GetStringExtra(string name) => Extras.TryGetValue(name, out var value) ? value : null;
 
-        public override string ToString() => $"Intent {{ act={Action}{(Data == null ? "" : " dat=" + Data)}{(Package == null ? "" : " pkg=" + Package)} }}";
+        public override string ToString() => $"Intent {{ act={Action}{(Data == null ? "" : " dat=" + Data)}{(Flags == 0 ? "" : $" flg=0x{(int)Flags:x}")}{(Package == null ? "" : " pkg=" + Package)} }}";
+    }
+}
+
+namespace Android.Util
+{
+    public class AndroidRuntimeException : Exception
+    {
+        public AndroidRuntimeException(string message) : base(message) { }
     }
 }
 
