@@ -38,8 +38,8 @@ namespace Renravan.FastSupport.Apps.Model
             get { return Newtonsoft.Json.JsonConvert.SerializeObject(this); }
             set
             {
-                var evt = Newtonsoft.Json.JsonConvert.DeserializeObject<AssignedMachine>( value );
-                Xciles.PclValueInjecter.StaticValueInjecter.InjectFrom( this, evt );
+                var machine = Newtonsoft.Json.JsonConvert.DeserializeObject<AssignedMachine>( value );
+                Xciles.PclValueInjecter.StaticValueInjecter.InjectFrom( this, machine );
             }
         }
     }

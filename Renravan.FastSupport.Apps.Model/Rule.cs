@@ -67,8 +67,8 @@ namespace Renravan.FastSupport.Apps.Model
             get { return Newtonsoft.Json.JsonConvert.SerializeObject(this); }
             set
             {
-                var evt = Newtonsoft.Json.JsonConvert.DeserializeObject<Rule>(value);
-                Xciles.PclValueInjecter.StaticValueInjecter.InjectFrom(this, evt);
+                var rule = Newtonsoft.Json.JsonConvert.DeserializeObject<Rule>(value);
+                Xciles.PclValueInjecter.StaticValueInjecter.InjectFrom(this, rule);
             }
         }
     }

@@ -84,9 +84,9 @@ namespace Renravan.FastSupport.Apps.Model
             {
                 // It parses into a temporary Solution, and the values are then copied onto this
                 // instance.
-                var evt = Newtonsoft.Json.JsonConvert.DeserializeObject<Solution>( value );
+                var solution = Newtonsoft.Json.JsonConvert.DeserializeObject<Solution>( value );
                 
-                Xciles.PclValueInjecter.StaticValueInjecter.InjectFrom( this, evt );
+                Xciles.PclValueInjecter.StaticValueInjecter.InjectFrom( this, solution );
             }
         }
     }

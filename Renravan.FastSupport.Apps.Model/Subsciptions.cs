@@ -30,8 +30,8 @@ namespace Renravan.FastSupport.Apps.Model
             get { return Newtonsoft.Json.JsonConvert.SerializeObject(this); }
             set
             {
-                var evt = Newtonsoft.Json.JsonConvert.DeserializeObject<Subsciptions>(value);
-                Xciles.PclValueInjecter.StaticValueInjecter.InjectFrom(this, evt);
+                var subscriptions = Newtonsoft.Json.JsonConvert.DeserializeObject<Subsciptions>(value);
+                Xciles.PclValueInjecter.StaticValueInjecter.InjectFrom(this, subscriptions);
             }
         }
     }

@@ -172,9 +172,9 @@ namespace Renravan.FastSupport.Apps.Common.ViewModels
         /// <summary>
         /// Unlike GenerateViewModels, this does not check LcsRule.
         /// </summary>
-        public static EventViewModel GenerateViewModel(Event events)
+        public static EventViewModel GenerateViewModel(Event eventItem)
         {
-            return new EventViewModel(events);
+            return new EventViewModel(eventItem);
         }
 
 

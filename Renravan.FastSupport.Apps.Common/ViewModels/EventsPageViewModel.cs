@@ -182,10 +182,10 @@ namespace Renravan.FastSupport.Apps.Common.ViewModels
 
                 // One closing entry per event id, so the backend marks each merged event as
                 // closed, not only the one shown.
-                List<EventSolution> T = new List<EventSolution>();
+                List<EventSolution> closedEvents = new List<EventSolution>();
                 foreach (var item in SwipedItems)
                 {
-                    T.Add(new EventSolution()
+                    closedEvents.Add(new EventSolution()
                     {
                         EventId = item.EventItem.Id,
                         Closed = true,
@@ -194,7 +194,7 @@ namespace Renravan.FastSupport.Apps.Common.ViewModels
                     });
                 }
 
-                await _FeedbackRestService.PostClosedBulkAsync(T, true);
+                await _FeedbackRestService.PostClosedBulkAsync(closedEvents, true);
                 // Rebuilds the list from fresh data instead of removing rows locally.
                 await RefreshData();
             }
@@ -393,17 +393,17 @@ namespace Renravan.FastSupport.Apps.Common.ViewModels
                         bool SwappedItems = false;
                         int count = 0;
                         int itemindex = 0;
-                        foreach (EventViewModel GAll in GroupedAll[GroupCount])
+                        foreach (EventViewModel shownItem in GroupedAll[GroupCount])
                         {
                             // An open and a closed event of the same rule are kept as separate
                             // rows.
-                            if (item.EventItem.LcsRuleId == GAll.EventItem.LcsRuleId && item.EventItem.Closed == GAll.EventItem.Closed)
+                            if (item.EventItem.LcsRuleId == shownItem.EventItem.LcsRuleId && item.EventItem.Closed == shownItem.EventItem.Closed)
                             {
                                 itemindex = count;
                                 ItemUpdated = true;
                                 // A newer event replaces the stored row for its rule, so each row
                                 // shows the latest timestamp.
-                                if (item.EventItem.Timestamp.CompareTo(GAll.EventItem.Timestamp) > 0)
+                                if (item.EventItem.Timestamp.CompareTo(shownItem.EventItem.Timestamp) > 0)
                                 {
                                     // The second date is smaller than the first...
                                     SwappedItems = true;
@@ -452,7 +452,7 @@ namespace Renravan.FastSupport.Apps.Common.ViewModels
                 }
 
                 // Order that Group by the timestamp of the newest item 
-                var SortedGroupedAll = SortedAllEvents.OrderByDescending(test => test[0].EventItem.Timestamp);
+                var SortedGroupedAll = SortedAllEvents.OrderByDescending(group => group[0].EventItem.Timestamp);
 
                 //Need to make a new ObservableCollection from it because for some reason the type has been changed...
                 var SortedShownEvents = new ObservableCollection<Grouping<string, EventViewModel>>();
@@ -469,13 +469,13 @@ namespace Renravan.FastSupport.Apps.Common.ViewModels
                 if (_ApplicationStateService.Current?.Environment == ApplicationEnvironment.Demo)
                 {
                     // This demo machine is built but never read.
-                    AssignedMachine A = new AssignedMachine();
-                    A.receivingData = true;
-                    A.serviceAssistSupported = true;
-                    A.displayName = "Demo Machine";
-                    A.tmid = "0241085645";
-                    List<AssignedMachine> Tes = new List<AssignedMachine>();
-                    Tes.Add(A);
+                    AssignedMachine demoMachine = new AssignedMachine();
+                    demoMachine.receivingData = true;
+                    demoMachine.serviceAssistSupported = true;
+                    demoMachine.displayName = "Demo Machine";
+                    demoMachine.tmid = "0241085645";
+                    List<AssignedMachine> demoMachines = new List<AssignedMachine>();
+                    demoMachines.Add(demoMachine);
                 }
                 else
                 {

@@ -108,13 +108,13 @@ namespace Renravan.FastSupport.Apps.Common.ViewModels
 			// the event whose Id matches ParentEvent refills it.
 			Solutions = new ObservableCollection<SolutionViewModel>();
 
-			foreach (var eventEvent in this._EventDataProvider?.Data)
+			foreach (var loadedEvent in this._EventDataProvider?.Data)
 			{
-				if (this.ParentEvent?.Id == eventEvent.Id)
+				if (this.ParentEvent?.Id == loadedEvent.Id)
 				{
 					Device.BeginInvokeOnMainThread(() =>
 					{
-						this.ParentEvent = eventEvent;
+						this.ParentEvent = loadedEvent;
 						Solutions.AddRange(SolutionViewModel.GenerateViewModels(this.ParentEvent.LcsRule.Solutions));
 						Title = ParentEvent.MachineId.ToString();
 					});

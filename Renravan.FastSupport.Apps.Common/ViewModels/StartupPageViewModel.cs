@@ -175,13 +175,13 @@ namespace Renravan.FastSupport.Apps.Common.ViewModels
         /// </summary>
         public void SwitchSystemCommandExecute()
         {
-            if (i == 0)
+            if (_SwitchSystemTaps == 0)
             {
                 Device.StartTimer(TimeSpan.FromSeconds(3), new Func<bool>(ResetCounter));
             }
 
-            i++;
-            if (i == 5)
+            _SwitchSystemTaps++;
+            if (_SwitchSystemTaps == 5)
             {
                 switch (_ApplicationStateService.Current.Environment)
                 {
@@ -194,7 +194,7 @@ namespace Renravan.FastSupport.Apps.Common.ViewModels
                         DevMode = true;
                         break;
                 }
-                i = 0;
+                _SwitchSystemTaps = 0;
             }
         }
         /// <summary>
@@ -202,7 +202,7 @@ namespace Renravan.FastSupport.Apps.Common.ViewModels
         /// </summary>
         public bool ResetCounter()
         {
-            i = 0;
+            _SwitchSystemTaps = 0;
             return false;
         }
 
@@ -341,7 +341,7 @@ namespace Renravan.FastSupport.Apps.Common.ViewModels
         private readonly IDeviceInformation _DeviceInformation;
         private readonly IDatabaseManager _DatabaseManager;
 
-        private int i = 0;
+        private int _SwitchSystemTaps = 0;
         private bool _ShowAuthorizationFailed;
         private bool _ShowLoginFailed;
 

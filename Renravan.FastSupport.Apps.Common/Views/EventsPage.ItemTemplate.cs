@@ -18,7 +18,7 @@ namespace Renravan.FastSupport.Apps.Common.Views
             // separator, the inner one holds the content, and all three children share the outer
             // grid's single cell.
             return new DataTemplate(() => {
-                var ell = new Grid {
+                var rowLayout = new Grid {
                     RowSpacing = 0
                 };
 
@@ -53,10 +53,10 @@ namespace Renravan.FastSupport.Apps.Common.Views
                         }
                     }
                 });
-                ell.Children.Add(stateImage);
+                rowLayout.Children.Add(stateImage);
                 // Sits in the same cell as the strip and is pushed to the bottom, drawing a 2-unit
                 // separator under every row.
-                ell.Children.Add(new BoxView() {
+                rowLayout.Children.Add(new BoxView() {
                     VerticalOptions = LayoutOptions.EndAndExpand,
                     HeightRequest = 2,
                     BackgroundColor = (Color) Application.Current.Resources["DarkBackgroundColor"]
@@ -433,7 +433,7 @@ namespace Renravan.FastSupport.Apps.Common.Views
                 }, 3, 4, 1, 3);
 
                 // Added last, so the content is drawn over the status strip and separator.
-                ell.Children.Add(grid);
+                rowLayout.Children.Add(grid);
 
                 var viewCell = new ViewCell();
                 // The cell's enabled state is the inverse of IsClosed: an open event's cell can be
@@ -442,15 +442,15 @@ namespace Renravan.FastSupport.Apps.Common.Views
 
                 // A swipe or long-press menu action titled by the localized "Close" key, shown as
                 // destructive.
-                var actionEdit = new MenuItem { Text = Localize("Close"), IsDestructive = true };
+                var closeAction = new MenuItem { Text = Localize("Close"), IsDestructive = true };
                 // The cell's BindingContext is the row item, so the command is read from the
                 // page's own view model by binding to this page as the source.
-                actionEdit.SetBinding(MenuItem.CommandProperty, new Binding("BindingContext.DeleteCommand", source: this));
+                closeAction.SetBinding(MenuItem.CommandProperty, new Binding("BindingContext.DeleteCommand", source: this));
                 // The parameter is the row item, taken from the cell's BindingContext, so the
                 // command receives the event being closed.
-                actionEdit.SetBinding(MenuItem.CommandParameterProperty, new Binding("BindingContext", source: viewCell));
-                viewCell.ContextActions.Add(actionEdit);
-                viewCell.View = ell;
+                closeAction.SetBinding(MenuItem.CommandParameterProperty, new Binding("BindingContext", source: viewCell));
+                viewCell.ContextActions.Add(closeAction);
+                viewCell.View = rowLayout;
                 return viewCell;
             });
         }

@@ -23,8 +23,8 @@ namespace Renravan.FastSupport.Apps.Common.Views
         {
             // The cast assumes this handler is only attached to MenuItem senders; any other sender
             // throws InvalidCastException.
-            var i = (MenuItem)sender;
-            DisplayAlert("Delete", (i.CommandParameter).ToString(), "OK");
+            var menuItem = (MenuItem)sender;
+            DisplayAlert("Delete", menuItem.CommandParameter.ToString(), "OK");
         }
 
         /// <summary>

@@ -172,9 +172,9 @@ namespace Renravan.FastSupport.Apps.Droid.Dependencies
             try
             {
                 await _Semaphore.WaitAsync();
-                var accounts2 = await _PublicClientApplication.GetAccountsAsync();
+                var accounts = await _PublicClientApplication.GetAccountsAsync();
 
-                foreach (var account in accounts2)
+                foreach (var account in accounts)
                 {
                     await _PublicClientApplication.RemoveAsync(account);
                 }
@@ -183,7 +183,7 @@ namespace Renravan.FastSupport.Apps.Droid.Dependencies
                 await _ApplicationStateService.Reset();
 
 
-                _Logger.Debug($"removed {accounts2.Count()} user(s) from PCA users cache. Logout complete.");
+                _Logger.Debug($"removed {accounts.Count()} user(s) from PCA users cache. Logout complete.");
             }
             catch (Exception e)
             {

@@ -64,7 +64,7 @@ namespace Renravan.FastSupport.Apps.Droid.Dependencies
                 + "servicePartnerId=" + servicepartnerid + "&machine=" + machineescaped + "&problemDescription=" + problemescaped);
             try
             {
-                bool b = false;
+                bool started = false;
                 // The navigation flag is set before the launch and is not cleared if the launch
                 // fails.
                 StoreNavigationData.NavigateToServiceboard = true;
@@ -76,14 +76,14 @@ namespace Renravan.FastSupport.Apps.Droid.Dependencies
                     Context.StartActivity(intent);
                     // Returns true only when an activity accepted the intent. A missing handler
                     // gives false.
-                    b = true;
+                    started = true;
                 }
                 catch (ActivityNotFoundException)
                 {
-                    b = false;
+                    started = false;
                 }
 
-                return b;
+                return started;
             }
             catch (Exception e)
             {
