@@ -9,7 +9,7 @@ namespace Renravan.FastSupport.Apps.Common.Converters
 		{
 			// True only when the value exceeds 1; the value must be a boxed int, or the cast
 			// throws.
-			return (int)value > 1 ? true : false;
+			return (int)value > 1;
 		}
 		public object ConvertBack(object value, Type targetType, object parameter, System.Globalization.CultureInfo culture)
 		{

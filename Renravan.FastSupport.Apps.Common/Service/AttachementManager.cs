@@ -58,7 +58,7 @@ namespace Renravan.FastSupport.Apps.Common.Service
 			var attachmentId = _attachmentId.ToString();
 			// The MIME type is always asked from the server first, even when the file is already
 			// cached, because it is part of the file name.
-			var mimeType = await this._RestService.GetMimeType(_attachmentId.ToString(), false);
+			var mimeType = await this._RestService.GetMimeType(attachmentId, false);
 			if (mimeType == MimeType.NONE)
 			{
 				return string.Empty;

@@ -48,8 +48,7 @@ namespace Renravan.FastSupport.Apps.Common.Service
 			}
 			DatabaseManager._Logger.Debug("Starting to initialize database...");
 
-			var db_path = GetDbPath();
-			DatabaseManager._Db = new SQLiteAsyncConnection(db_path, true);
+			DatabaseManager._Db = new SQLiteAsyncConnection(GetDbPath(), true);
 
 			try
 			{

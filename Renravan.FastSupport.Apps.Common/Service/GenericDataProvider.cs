@@ -234,9 +234,7 @@ namespace Renravan.FastSupport.Apps.Common.Service
         {
             try
             {
-                var data = (await GetDataFromServer())?.Content;
-
-                return data;
+                return (await GetDataFromServer())?.Content;
             }
             catch (Exception e)
             {

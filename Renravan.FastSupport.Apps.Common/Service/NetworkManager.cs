@@ -45,9 +45,7 @@ namespace Renravan.FastSupport.Apps.Common.Service
             if (!CrossConnectivity.IsSupported)
                 return true;
 
-            var connectionType = ConnectionType.WiFi;
-
-            return CrossConnectivity.Current.ConnectionTypes.Contains(connectionType);
+            return CrossConnectivity.Current.ConnectionTypes.Contains(ConnectionType.WiFi);
         }
 
         /// <summary>

@@ -210,7 +210,7 @@ namespace Renravan.FastSupport.Apps.Common.ViewModels
 					return;
 				}
 
-				var eventItem = response?.Content;
+				var eventItem = response.Content;
 				// Cleared before the null check so a missing event does not leave the notification
 				// pending.
 				StoreNavigationData.LastNotification = null;

@@ -73,15 +73,15 @@ namespace Renravan.FastSupport.Apps.Common.Views
 
                 // Three auto rows: title, then the icon and value row, then the date and
                 // description row.
-                grid.RowDefinitions.Add(new RowDefinition { Height = (GridLength) new GridLengthTypeConverter().ConvertFromInvariantString("Auto") });
-                grid.RowDefinitions.Add(new RowDefinition { Height = (GridLength) new GridLengthTypeConverter().ConvertFromInvariantString("Auto") });
-                grid.RowDefinitions.Add(new RowDefinition { Height = (GridLength) new GridLengthTypeConverter().ConvertFromInvariantString("Auto") });
+                grid.RowDefinitions.Add(new RowDefinition { Height = GridLength.Auto });
+                grid.RowDefinitions.Add(new RowDefinition { Height = GridLength.Auto });
+                grid.RowDefinitions.Add(new RowDefinition { Height = GridLength.Auto });
 
-                grid.ColumnDefinitions.Add(new ColumnDefinition { Width = (GridLength) new GridLengthTypeConverter().ConvertFromInvariantString("*") });
-                grid.ColumnDefinitions.Add(new ColumnDefinition { Width = (GridLength) new GridLengthTypeConverter().ConvertFromInvariantString("1") });
-                grid.ColumnDefinitions.Add(new ColumnDefinition { Width = (GridLength) new GridLengthTypeConverter().ConvertFromInvariantString("*") });
-                grid.ColumnDefinitions.Add(new ColumnDefinition { Width = (GridLength) new GridLengthTypeConverter().ConvertFromInvariantString("1") });
-                grid.ColumnDefinitions.Add(new ColumnDefinition { Width = (GridLength) new GridLengthTypeConverter().ConvertFromInvariantString("*") });
+                grid.ColumnDefinitions.Add(new ColumnDefinition { Width = GridLength.Star });
+                grid.ColumnDefinitions.Add(new ColumnDefinition { Width = new GridLength(1) });
+                grid.ColumnDefinitions.Add(new ColumnDefinition { Width = GridLength.Star });
+                grid.ColumnDefinitions.Add(new ColumnDefinition { Width = new GridLength(1) });
+                grid.ColumnDefinitions.Add(new ColumnDefinition { Width = GridLength.Star });
 
 
 
@@ -460,7 +460,7 @@ namespace Renravan.FastSupport.Apps.Common.Views
         /// service provider; the result is cast to string.
         /// </summary>
         private static string Localize(string key) {
-            return (string) ((IMarkupExtension) new StringResources { Text = key }).ProvideValue(null);
+            return (string) new StringResources { Text = key }.ProvideValue(null);
         }
 
     }

@@ -36,12 +36,12 @@ namespace Renravan.FastSupport.Apps.Common.Views
             Eventspage = this;
             SetValue(ViewModelLocator.AutowireViewModelProperty, true);
 
-            Title = (string)((IMarkupExtension)new StringResources { Text = "TabBar_Events" }).ProvideValue(null);
+            Title = (string)new StringResources { Text = "TabBar_Events" }.ProvideValue(null);
             SetBinding(IsEnabledProperty, new Binding("IsBusyForView"));
 
             var titleLabel = new Label
             {
-                Text = (string)((IMarkupExtension)new StringResources { Text = "TabBar_Events" }).ProvideValue(null),
+                Text = (string)new StringResources { Text = "TabBar_Events" }.ProvideValue(null),
                 HorizontalOptions = LayoutOptions.Center,
                 VerticalOptions = LayoutOptions.Center,
                 FontAttributes = FontAttributes.Bold,

@@ -241,7 +241,7 @@ namespace Renravan.FastSupport.Apps.Common.Views
         {
             // This uses the same lookup as the XAML markup extension, so the keys match those used
             // in XAML.
-            return (string)((IMarkupExtension)new StringResources { Text = key }).ProvideValue(null);
+            return (string)new StringResources { Text = key }.ProvideValue(null);
         }
     }
 }

@@ -355,7 +355,7 @@ namespace Renravan.FastSupport.Apps.Common.Views
         /// </summary>
         private static string Localize(string key)
         {
-            return (string)((IMarkupExtension)new StringResources { Text = key }).ProvideValue(null);
+            return (string)new StringResources { Text = key }.ProvideValue(null);
         }
 
         /// <summary>

@@ -70,8 +70,7 @@ namespace Renravan.FastSupport.Apps.Droid.Dependencies
                 StoreNavigationData.NavigateToServiceboard = true;
                 try
                 {
-                    Android.Net.Uri uri = Android.Net.Uri.Parse(uri2Serviceboard.ToString());
-                    Intent intent = new Intent(Intent.ActionView, uri);
+                    Intent intent = new Intent(Intent.ActionView, uri2Serviceboard);
                     intent.AddFlags(ActivityFlags.NewTask);
                     Context.StartActivity(intent);
                     // Returns true only when an activity accepted the intent. A missing handler
@@ -124,7 +123,7 @@ namespace Renravan.FastSupport.Apps.Droid.Dependencies
                 bool exists = false;
                 try
                 {
-                    var info = Context.PackageManager.GetPackageGids(_ServiceBoardPackageName);
+                    Context.PackageManager.GetPackageGids(_ServiceBoardPackageName);
                     exists = true;
                 }
                 catch (PackageManager.NameNotFoundException e)
