@@ -8,7 +8,7 @@ using Xunit;
 namespace Renravan.FastSupport.Apps.Tests
 {
     /// <summary>
-    /// Demo mode (jobs 2, 5 to 11) through MainActivity on the device stand-in; no server runs.
+    /// Demo mode through MainActivity on the device stand-in; no server runs.
     /// </summary>
     public class DemoTests
     {

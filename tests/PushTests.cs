@@ -11,7 +11,7 @@ using Xunit;
 namespace Renravan.FastSupport.Apps.Tests
 {
     /// <summary>
-    /// Push notifications, logout signed in and error messages (jobs 11, 12, 13) through
+    /// Push notifications, logout signed in and error messages through
     /// MainActivity on the device stand-in against the backend stand-in.
     /// </summary>
     public class PushTests : WithBackend

@@ -10,7 +10,7 @@ using Xunit;
 namespace Renravan.FastSupport.Apps.Tests
 {
     /// <summary>
-    /// The rules the jobs rest on in Model and Common.
+    /// The rules the app rests on in Model and Common.
     /// </summary>
     public class RulesTests
     {

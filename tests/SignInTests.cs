@@ -10,7 +10,7 @@ using Xunit;
 namespace Renravan.FastSupport.Apps.Tests
 {
     /// <summary>
-    /// Signing in and starting signed in (jobs 1, 3, 14) through MainActivity on the device
+    /// Signing in and starting signed in through MainActivity on the device
     /// stand-in, against the backend stand-in started on a free loopback port.
     /// </summary>
     public class SignInTests : WithBackend

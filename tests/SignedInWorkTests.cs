@@ -7,7 +7,7 @@ using Xunit;
 namespace Renravan.FastSupport.Apps.Tests
 {
     /// <summary>
-    /// Signed-in work (jobs 5 to 10) through MainActivity on the device stand-in against the
+    /// Signed-in work through MainActivity on the device stand-in against the
     /// backend stand-in.
     /// </summary>
     public class SignedInWorkTests : WithBackend

@@ -10,7 +10,7 @@ using Xunit;
 namespace Renravan.FastSupport.Apps.Tests
 {
     /// <summary>
-    /// The start (job 1), the environment switch (job 4) and the language (job 15), through
+    /// The start, the environment switch and the language, through
     /// MainActivity on the device stand-in.
     /// </summary>
     public class StartTests
